@@ -7,6 +7,7 @@ using System.Web.UI.HtmlControls;
 using vallaTro.Model;
 using vallaTro.BLL;
 using vallaTro.Command;
+using vallaTro.Web.UI;
 
 namespace vallaTro.Web
 {

@@ -7,6 +7,7 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
 using vallaTro.Command;
+using vallaTro.Web.UI;
 using vallaTro.Model;
 using vallaTro.BLL;
 

@@ -56,7 +56,7 @@ namespace vallaTro.Web.api.ifairy
             if (Cls_CheckUser(byUserName, byUserPass, bySafetyKey) != 100)
                 return "-1|&&|接口校验错误！请进入“设置”中进行通讯测试！";
 
-            string _path = HostingEnvironment.MapPath("~/");
+            string _path = HostingEnvironment.ApplicationPhysicalPath;
             string[] _filelist = Cls_GetFileList(_path);
             int _num = _filelist.Length;
 
@@ -70,7 +70,7 @@ namespace vallaTro.Web.api.ifairy
             for (int i = 0; i < _num; i++)
             {
                 FileInfo _file = new FileInfo(_filelist[i]);
-                string _folder = _file.DirectoryName + "\\";
+                string _folder = _file.DirectoryName + Path.DirectorySeparatorChar;
                 _folder = _folder.Replace(_path, "/");
                 _folder = _folder.Replace("\\", "/");
                 string _name = _file.Name;
@@ -121,8 +121,8 @@ namespace vallaTro.Web.api.ifairy
             if (Cls_CheckUser(byUserName, byUserPass, bySafetyKey) != 100)
                 return "-1|&&|" + byTaskID + "|&&|接口校验错误！请进入“设置”中进行通讯测试！";
 
-            string _path = HostingEnvironment.MapPath("~/");
-            string _backupDestinationDir = HostingEnvironment.MapPath("~/backup_" + bySafetyKey);
+            string _path = HostingEnvironment.ApplicationPhysicalPath;
+            string _backupDestinationDir = Path.Combine(HostingEnvironment.ApplicationPhysicalPath, "backup_" + bySafetyKey);
             string _zipFile = bySafetyKey + "_" + System.DateTime.Now.ToString("yyyyMMddHHmmssfff") + ".zip";
             string _extension = "-backup_";
 
@@ -140,7 +140,7 @@ namespace vallaTro.Web.api.ifairy
                 zipClass.RestoreDateTimeOnExtract = true;
 
                 zipClass.CreateZip(
-                    _backupDestinationDir + "\\" + _zipFile,
+                    Path.Combine(_backupDestinationDir, _zipFile),
                     _path,
                     true,
                     null,
@@ -169,8 +169,8 @@ namespace vallaTro.Web.api.ifairy
             if (Cls_CheckUser(byUserName, byUserPass, bySafetyKey) != 100)
                 return "-1|&&|接口校验错误！请进入“设置”中进行通讯测试！";
 
-            string _filepath = HostingEnvironment.MapPath("~" + byFilePath);
-            string _backupDir = HostingEnvironment.MapPath("~/backup_" + bySafetyKey);
+            string _filepath = Path.Combine(HostingEnvironment.ApplicationPhysicalPath, ("" + byFilePath).TrimStart('/'));
+            string _backupDir = Path.Combine(HostingEnvironment.ApplicationPhysicalPath, "backup_" + bySafetyKey);
 
             try
             {

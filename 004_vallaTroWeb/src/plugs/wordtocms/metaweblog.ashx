@@ -1,0 +1,1 @@
+<%@ WebHandler Language="C#" Class="vallaTro.Web.plugs.wordtocms.MetaWebLog" %>

@@ -1,0 +1,6 @@
+namespace vallaTro.IDAL
+{
+    public interface IDAL_vallaTro_Plugs_Guestbook
+    {
+    }
+}

@@ -1,0 +1,40 @@
+using System.Data;
+using vallaTro.Model;
+using vallaTro.IDAL;
+
+namespace vallaTro.BLL
+{
+    public class BLL_vallaTro_Plugs_Digg
+    {
+        private readonly IDAL_vallaTro_Plugs_Digg dal = DALFactory.DALFactory.Create_IDAL_vallaTro_Plugs_Digg();
+
+        public BLL_vallaTro_Plugs_Digg() { }
+
+        #region 成员方法
+        public int Add(Model_vallaTro_Plugs_Digg model)
+        {
+            return dal.Add(model);
+        }
+
+        public bool Delete(int ID)
+        {
+            return dal.Delete(ID);
+        }
+
+        public Model_vallaTro_Plugs_Digg GetModel(int ID)
+        {
+            return dal.GetModel(ID);
+        }
+
+        public int GetRecordCount(string strWhere)
+        {
+            return dal.GetRecordCount(strWhere);
+        }
+
+        public DataSet GetListByPage(string strWhere, string orderby, int startIndex, int endIndex)
+        {
+            return dal.GetListByPage(strWhere, orderby, startIndex, endIndex);
+        }
+        #endregion
+    }
+}
