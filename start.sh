@@ -8,7 +8,7 @@ ROOT=$(cd "$(dirname "$0")" && pwd)
 WEB=$ROOT/004_vallaTroWeb/src
 RUN=$ROOT/run
 PORT=${PORT:-18080}
-WXPORT=18081
+WXPORT=$((PORT + 1))
 mkdir -p "$RUN"
 stop() {
   for p in nginx fastcgi weixin; do

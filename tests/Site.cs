@@ -18,7 +18,7 @@ namespace vallaTro.Tests
     /// </summary>
     public class Site
     {
-        public const string Url = "http://127.0.0.1:18080";
+        public static readonly string Url = "http://127.0.0.1:" + (Environment.GetEnvironmentVariable("PORT") ?? "18080");
         public static readonly string Web = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../004_vallaTroWeb/src"));
         public CookieContainer Cookies = new CookieContainer();
         public HttpStatusCode Status;
@@ -27,7 +27,7 @@ namespace vallaTro.Tests
 
         public string Get(string path, string referer = null) { return Send("GET", path, null, null, referer); }
 
-        public string Post(string path, IDictionary<string, string> form, string referer = Url + "/")
+        public string Post(string path, IDictionary<string, string> form, string referer = "/")
         {
             string body = string.Join("&", form.Select(kv => kv.Key + "=" + HttpUtility.UrlEncode(kv.Value ?? "")));
             return Send("POST", path, Encoding.UTF8.GetBytes(body), "application/x-www-form-urlencoded", referer);
@@ -40,7 +40,7 @@ namespace vallaTro.Tests
             foreach (Match m in Regex.Matches(html, "<input[^>]*type=\"hidden\"[^>]*name=\"([^\"]+)\"[^>]*value=\"([^\"]*)\"", RegexOptions.IgnoreCase))
                 form[m.Groups[1].Value] = HttpUtility.HtmlDecode(m.Groups[2].Value);
             foreach (var kv in fields) form[kv.Key] = kv.Value;
-            return Post(path, form, Url + path);
+            return Post(path, form, path);
         }
 
         public string Send(string method, string path, byte[] body, string contentType, string referer)
@@ -50,7 +50,7 @@ namespace vallaTro.Tests
             req.AllowAutoRedirect = false;
             req.CookieContainer = Cookies;
             req.Timeout = 120000;
-            if (referer != null) req.Referer = referer;
+            if (referer != null) req.Referer = referer.StartsWith("/") ? Url + referer : referer;
             if (body != null)
             {
                 req.ContentType = contentType;

@@ -44,7 +44,8 @@ namespace SqlServerStandIn
         protected override DbDataReader ExecuteDbDataReader(CommandBehavior behavior)
         {
             SqliteCommand vCmd = Build();
-            return new SqlServerStandInDataReader(vCmd, vCmd.ExecuteReader(behavior));
+            try { return new SqlServerStandInDataReader(vCmd, vCmd.ExecuteReader(behavior)); }
+            catch { vCmd.Dispose(); throw; }
         }
 
         SqliteCommand Build()
@@ -91,7 +92,7 @@ namespace SqlServerStandIn
         }
 
         // Splits the text into code and quoted parts ('..', "..", [..], -- comments); only code parts are rewritten.
-        public static string Rewrite(string sql)
+        internal static string Rewrite(string sql)
         {
             List<string> vParts = new List<string>();
             int s = 0, i = 0;
@@ -131,7 +132,7 @@ namespace SqlServerStandIn
                     { vParts[k + 1] = vParts[k + 1].Substring(1); continue; }
                     int b = sb.Length;
                     if (p[0] == '\'' && b > 0 && (sb[b - 1] == 'N' || sb[b - 1] == 'n') && (b == 1 || !char.IsLetterOrDigit(sb[b - 2]) && sb[b - 2] != '_')) sb.Length--;
-                    if (p[0] == '"' && k > 0 && rxDateDiffOpen.IsMatch(vParts[k - 1])) p = "'" + p.Substring(1, p.Length - 2) + "'";
+                    if (p[0] == '"' && p.Length > 1 && k > 0 && rxDateDiffOpen.IsMatch(vParts[k - 1])) p = "'" + p.Substring(1, p.Length - 2) + "'";
                     sb.Append(p);
                     continue;
                 }
