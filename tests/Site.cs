@@ -16,7 +16,7 @@ namespace vallaTro.Tests
     /// A browser-like client of the started site (cookies kept, redirects not followed), with access to its database
     /// and config files.
     /// </summary>
-    public class Site
+    public partial class Site
     {
         public static readonly string Url = "http://127.0.0.1:" + (Environment.GetEnvironmentVariable("PORT") ?? "18080");
         public static readonly string Web = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../004_vallaTroWeb/src"));
