@@ -3,7 +3,7 @@
 set -e
 ROOT=$(cd "$(dirname "$0")" && pwd)
 cd "$ROOT"
-dotnet build vallaTro.sln -nologo -v q
+dotnet build vallaTro.slnx -nologo -v q
 ./start.sh
 set +e
 mono "$HOME/.nuget/packages/xunit.runner.console/2.9.3/tools/net452/xunit.console.exe" tests/bin/vallaTro.Tests.dll -noshadow -parallel none | tee run/tests.log
