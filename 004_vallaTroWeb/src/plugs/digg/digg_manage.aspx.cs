@@ -136,7 +136,7 @@ namespace vallaTro.Web.plugs.digg
         {
             model = bll.GetModel(byID);
             _BLL_vallaTro_DBExecute DBExecute = new _BLL_vallaTro_DBExecute();
-            DBExecute.ExecuteSql("Update [vallaTro_Content] Set [DiggNumber] = [DiggNumber] - " + model.DiggPoint + " Where [ID] = " + vID);
+            DBExecute.ExecuteSql("Update [vallaTro_Content] Set [DiggNumber] = [DiggNumber] - " + model.DiggPoint + " Where [ID] = " + model.Tid);
             if (bll.Delete(byID))
             {
                 Response.Redirect(Request.UrlReferrer.AbsoluteUri);

@@ -1,0 +1,12 @@
+<%@ Page Language="C#" AutoEventWireup="true" CodeBehind="manage.aspx.cs" Inherits="vallaTro.Web.plugs.webcollect.manage" %>
+<!DOCTYPE html>
+<html>
+<head><meta charset="utf-8" /><title>采集插件设置</title><script src="/admin/js/admin.js"></script></head>
+<body>
+<form id="form_webcollect_manage" runat="server">
+<p>插件状态：<asp:DropDownList ID="txtState" runat="server"><asp:ListItem Value="1">开启</asp:ListItem><asp:ListItem Value="0">关闭</asp:ListItem></asp:DropDownList></p>
+<p>保存远程图片：<asp:DropDownList ID="txtSaveRemoteImg" runat="server"><asp:ListItem Value="1">是</asp:ListItem><asp:ListItem Value="0">否</asp:ListItem></asp:DropDownList></p>
+<p><asp:Button ID="Button_Submit" runat="server" Text="保存设置" OnClick="Button_Submit_Click" /></p>
+</form>
+</body>
+</html>
