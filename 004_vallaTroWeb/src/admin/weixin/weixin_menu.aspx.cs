@@ -390,9 +390,9 @@ namespace vallaTro.Web.admin.weixin
                     this.vDeepPath = 0;
                 }
                 DataTable dt = bll.GetList("[ID] = " + vID + "").Tables[0];
-                if (dt.Rows[0]["ChildIDs"].ToString().Length - vID + ",".ToString().Length > 0)
+                if (dt.Rows[0]["ChildIDs"].ToString().Length - (vID + ",").ToString().Length > 0)
                 {
-                    if (Command.Command_StringPlus.Right(dt.Rows[0]["ChildIDs"].ToString(), dt.Rows[0]["ChildIDs"].ToString().Length - vID + ",".ToString().Length).Length > 0)
+                    if (Command.Command_StringPlus.Right(dt.Rows[0]["ChildIDs"].ToString(), dt.Rows[0]["ChildIDs"].ToString().Length - (vID + ",").ToString().Length).Length > 0)
                     {
                         // Descendants are shifted by the change in this row's depth. Example: old
                         // depth 1 and new depth 0 give 1, which is subtracted from every ID in
