@@ -57,7 +57,7 @@ namespace vallaTro.Tests
             int a = Insert(Dial + "(0,'','',0,'栏目A" + tag + "','',1,1)");
             Insert(Dial + "(0,'','',0,'栏目B" + tag + "','',1,2)");
             int c = Insert(Dial + "(" + a + ",'','',1,'子项" + tag + "','子项说明" + tag + "',1,1)");
-            Site.Scalar("Update [vallaTro_WeiXin_Dial] Set [ChildIDs]=CAST([ID] AS nvarchar(10)) Where [ID] > " + (a - 1) + "; Update [vallaTro_WeiXin_Dial] Set [ChildID]='" + c + "',[ChildIDs]='" + a + "," + c + "' Where [ID]=" + a);
+            Site.Scalar("Update [vallaTro_WeiXin_Dial] Set [Cid]=[ID],[ChildIDs]=CAST([ID] AS nvarchar(10)) Where [ID] > " + (a - 1) + "; Update [vallaTro_WeiXin_Dial] Set [ChildID]='" + c + "',[ChildIDs]='" + a + "," + c + "' Where [ID]=" + a);
 
             string main = Text(user, "?");
             Assert.Contains("欢迎关注！", main);
@@ -110,6 +110,7 @@ namespace vallaTro.Tests
 
             string key = "K" + Guid.NewGuid().ToString("N").Substring(0, 8);
             Insert("Insert Into [vallaTro_WeiXin_Menu] ([FatherID],[ChildID],[ChildIDs],[DeepPath],[MenuType],[Name],[MenuKey],[MenuUrl],[MenuContents],[Display],[OrderNum]) Values (0,'','',0,'click','关于','" + key + "','','关于我们" + key + "',1,1)");
+            Site.Scalar("Update [vallaTro_WeiXin_Menu] Set [Cid]=[ID] Where [MenuKey]='" + key + "'");
             Assert.Contains("<Content><![CDATA[关于我们" + key + "]]></Content>", Event("oClick", "CLICK", key));
         }
 
