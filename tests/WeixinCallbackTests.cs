@@ -18,7 +18,7 @@ namespace vallaTro.Tests
             string[] parts = { "vallaTroToken", ts, nonce };
             Array.Sort(parts, StringComparer.Ordinal);
             string sig = string.Concat(SHA1.Create().ComputeHash(Encoding.UTF8.GetBytes(string.Concat(parts))).Select(b => b.ToString("x2")));
-            return Api + "?signature=" + (good ? sig : "0" + sig.Substring(1)) + "&timestamp=" + ts + "&nonce=" + nonce;
+            return Api + "?signature=" + (good ? sig : (sig[0] == '0' ? "1" : "0") + sig.Substring(1)) + "&timestamp=" + ts + "&nonce=" + nonce;
         }
 
         static string Wx(string from, string body, bool good = true)
