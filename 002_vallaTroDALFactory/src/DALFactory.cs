@@ -24,7 +24,7 @@ namespace vallaTro.DALFactory
             get {
                 // Reads the file from disk on every call. The value is trimmed so surrounding
                 // whitespace in the XML does not end up inside the type name built from it.
-                return XMLHelper.GetXmlNodeByXpath(HostingEnvironment.MapPath("~/config/sys.config"),  "//sys_versions//VersionsMode").InnerText.Trim(); 
+                return XMLHelper.GetXmlNodeByXpath(System.IO.Path.Combine(HostingEnvironment.ApplicationPhysicalPath, "config/sys.config"),  "//sys_versions//VersionsMode").InnerText.Trim(); 
             }
         }
 

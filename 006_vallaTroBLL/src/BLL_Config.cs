@@ -1,4 +1,5 @@
-using System.Web;
+using System.IO;
+using System.Web.Hosting;
 using vallaTro.Helper;
 using vallaTro.Model;
 
@@ -11,7 +12,7 @@ namespace vallaTro.BLL
         #region 获取模型
         public Model_Config GetModel_SysConfig()
         {
-            string vFile = HttpContext.Current.Server.MapPath("~/config/sys.config");
+            string vFile = Path.Combine(HostingEnvironment.ApplicationPhysicalPath, "config/sys.config");
             Model_Config model = new Model_Config();
             model.TimingSwitchEnabled = bool.Parse(Fun_Node(vFile, "//sys_config//TimingSwitchEnabled"));
             model.TimingSwitchRange = int.Parse(Fun_Node(vFile, "//sys_config//TimingSwitchRange"));
@@ -36,7 +37,7 @@ namespace vallaTro.BLL
 
         public Model_Config GetModel_SeoConfig()
         {
-            string vFile = HttpContext.Current.Server.MapPath("~/config/sys.config");
+            string vFile = Path.Combine(HostingEnvironment.ApplicationPhysicalPath, "config/sys.config");
             Model_Config model = new Model_Config();
             model.SeoTitle = Fun_Node(vFile, "//seo_config//SeoTitle");
             model.IndexKeywords = Fun_Node(vFile, "//seo_config//IndexKeywords");
