@@ -30,8 +30,8 @@ CREATE TABLE [vallaTro_Content] (
     [IsComment] int DEFAULT 1,
     [IsDigg] int DEFAULT 0,
     [Display] int DEFAULT 0,
-    [Createtime] datetime,
-    [Modifytime] datetime,
+    [Createtime] datetime DEFAULT (getdate()),
+    [Modifytime] datetime DEFAULT (getdate()),
     [OrderNum] int DEFAULT 0,
     [Contents] ntext,
     [FieldsInfo] ntext
