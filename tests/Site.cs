@@ -110,6 +110,9 @@ namespace vallaTro.Tests
             }
         }
 
+        /// <summary>Runs an insert and gives the new row's ID.</summary>
+        public static int Insert(string sql) { return Convert.ToInt32(Scalar(sql + "; Select @@IDENTITY")); }
+
         /// <summary>Sets XML values in a site file (xpath -> inner text or attribute value); Dispose puts the file back.</summary>
         public static IDisposable Config(string file, params string[] xpathValues)
         {

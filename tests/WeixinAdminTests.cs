@@ -19,7 +19,6 @@ namespace vallaTro.Tests
 
         static string Tag() { return Guid.NewGuid().ToString("N").Substring(0, 8); }
 
-        static int Insert(string sql) { return Convert.ToInt32(Site.Scalar(sql + "; Select @@IDENTITY")); }
 
         static int Id(string table, string name) { return Convert.ToInt32(Site.Scalar("Select [ID] From [" + table + "] Where [Name]='" + name + "'")); }
 
@@ -153,9 +152,9 @@ namespace vallaTro.Tests
             File.Copy(Path.Combine(Site.Web, "api/weixin/resource/wx_thumb.jpg"), Site.Web + pic);
             var before = Directory.GetFiles(temp);
             const string Content = "Insert Into [vallaTro_Content] ([Title],[Author],[Description],[Indexpic],[Display],[Modifytime],[Contents]) Values ";
-            int c1 = Insert(Content + "('推送一" + k + "','作者','摘要','" + pic + "',1,'2026/01/01 08:00:00','<p>正文<img src=\"" + pic + "\" /></p>')");
-            int c2 = Insert(Content + "('推送二" + k + "','作者','摘要','',1,'2026/01/01 08:00:00','<p>正文二</p>')");
-            int id = Insert("Insert Into [vallaTro_WeiXin_PushMsg] ([PushMsgIDList],[PushMsgState],[PushMsgUser],[PushMsgTime],[PushMediaID],[PushMsgID]) Values ('" + c1 + "',0,'','2026/01/01 08:00:00','','')");
+            int c1 = Site.Insert(Content + "('推送一" + k + "','作者','摘要','" + pic + "',1,'2026/01/01 08:00:00','<p>正文<img src=\"" + pic + "\" /></p>')");
+            int c2 = Site.Insert(Content + "('推送二" + k + "','作者','摘要','',1,'2026/01/01 08:00:00','<p>正文二</p>')");
+            int id = Site.Insert("Insert Into [vallaTro_WeiXin_PushMsg] ([PushMsgIDList],[PushMsgState],[PushMsgUser],[PushMsgTime],[PushMediaID],[PushMsgID]) Values ('" + c1 + "',0,'','2026/01/01 08:00:00','','')");
             try
             {
                 Assert.Contains("<td>" + id + "</td><td>1</td><td>尚未发送</td>", Search(s, PushPage, "ID", id.ToString()));
@@ -181,7 +180,7 @@ namespace vallaTro.Tests
                 Assert.Null(Key(State().Element("news"), media));
                 Assert.Equal(0, Convert.ToInt32(Site.Scalar("Select Count(*) From [vallaTro_WeiXin_PushMsg] Where [ID]=" + id)));
 
-                int empty = Insert("Insert Into [vallaTro_WeiXin_PushMsg] ([PushMsgIDList],[PushMsgState],[PushMsgTime],[PushMediaID]) Values ('',0,'2026/01/01 08:00:00','')");
+                int empty = Site.Insert("Insert Into [vallaTro_WeiXin_PushMsg] ([PushMsgIDList],[PushMsgState],[PushMsgTime],[PushMediaID]) Values ('',0,'2026/01/01 08:00:00','')");
                 Assert.Contains("尚未添加任何新闻信息！", s.Get(PushPage + "?act=pushmediaup&id=" + empty));
                 Assert.Equal("", Site.Scalar("Select [PushMediaID] From [vallaTro_WeiXin_PushMsg] Where [ID]=" + empty));
             }
@@ -197,7 +196,7 @@ namespace vallaTro.Tests
         {
             var s = Site.Admin();
             string k = Tag();
-            int id = Insert("Insert Into [vallaTro_WeiXin_User] ([UserGuid],[Subscribe],[Openid],[NickName],[Sex],[City],[Country],[Province],[Subscribe_Time],[GroupID]) Values ('5f3c2a9e-8d41-4b6a-9c07-2e1d6b8a4f13',1,'o" + k + "','粉丝" + k + "',2,'杭州','中国','浙江','2026/01/01 08:00:00',0)");
+            int id = Site.Insert("Insert Into [vallaTro_WeiXin_User] ([UserGuid],[Subscribe],[Openid],[NickName],[Sex],[City],[Country],[Province],[Subscribe_Time],[GroupID]) Values ('5f3c2a9e-8d41-4b6a-9c07-2e1d6b8a4f13',1,'o" + k + "','粉丝" + k + "',2,'杭州','中国','浙江','2026/01/01 08:00:00',0)");
             Assert.Contains("<td>粉丝" + k + "</td><td>admin</td><td>女</td><td>中国 / 浙江 / 杭州</td><td>已关注</td>", Search(s, UserPage, "Openid", "o" + k));
             string detail = s.Get(UserPage + "?act=guide&id=" + id);
             Assert.Contains("o" + k, detail);

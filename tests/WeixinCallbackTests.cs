@@ -38,7 +38,6 @@ namespace vallaTro.Tests
             return Wx(from, "<MsgType><![CDATA[event]]></MsgType><Event><![CDATA[" + ev + "]]></Event><EventKey><![CDATA[" + key + "]]></EventKey>");
         }
 
-        static int Insert(string sql) { return Convert.ToInt32(Site.Scalar(sql + "; Select @@IDENTITY")); }
 
         const string Dial = "Insert Into [vallaTro_WeiXin_Dial] ([FatherID],[ChildID],[ChildIDs],[DeepPath],[Name],[Description],[Display],[OrderNum]) Values ";
 
@@ -54,9 +53,9 @@ namespace vallaTro.Tests
         public void TextWalksDialMenuAndSearchesArticles()
         {
             string tag = Guid.NewGuid().ToString("N").Substring(0, 8), user = "oDial" + tag;
-            int a = Insert(Dial + "(0,'','',0,'栏目A" + tag + "','',1,1)");
-            Insert(Dial + "(0,'','',0,'栏目B" + tag + "','',1,2)");
-            int c = Insert(Dial + "(" + a + ",'','',1,'子项" + tag + "','子项说明" + tag + "',1,1)");
+            int a = Site.Insert(Dial + "(0,'','',0,'栏目A" + tag + "','',1,1)");
+            Site.Insert(Dial + "(0,'','',0,'栏目B" + tag + "','',1,2)");
+            int c = Site.Insert(Dial + "(" + a + ",'','',1,'子项" + tag + "','子项说明" + tag + "',1,1)");
             Site.Scalar("Update [vallaTro_WeiXin_Dial] Set [Cid]=[ID],[ChildIDs]=CAST([ID] AS nvarchar(10)) Where [ID] > " + (a - 1) + "; Update [vallaTro_WeiXin_Dial] Set [ChildID]='" + c + "',[ChildIDs]='" + a + "," + c + "' Where [ID]=" + a);
 
             string main = Text(user, "?");
@@ -75,7 +74,7 @@ namespace vallaTro.Tests
             Assert.Contains("已经为您清空", Text(user, "退出"));
             Assert.Contains("【1】子项" + tag, Text(user, "1"));
 
-            int id = Insert("Insert Into [vallaTro_Content] ([Title],[Description],[Jumpurl],[Display],[Modifytime]) Values ('微信文章" + tag + "','摘要','',1,'2026/01/01 08:00:00')");
+            int id = Site.Insert("Insert Into [vallaTro_Content] ([Title],[Description],[Jumpurl],[Display],[Modifytime]) Values ('微信文章" + tag + "','摘要','',1,'2026/01/01 08:00:00')");
             string news = Text(user, "微信文章" + tag);
             Assert.Contains("<MsgType><![CDATA[news]]></MsgType>", news);
             Assert.Contains("<Title><![CDATA[微信文章" + tag + "]]></Title>", news);
@@ -109,7 +108,7 @@ namespace vallaTro.Tests
             Assert.Equal(0, Site.Query(row).Rows[0]["Subscribe"]);
 
             string key = "K" + Guid.NewGuid().ToString("N").Substring(0, 8);
-            Insert("Insert Into [vallaTro_WeiXin_Menu] ([FatherID],[ChildID],[ChildIDs],[DeepPath],[MenuType],[Name],[MenuKey],[MenuUrl],[MenuContents],[Display],[OrderNum]) Values (0,'','',0,'click','关于','" + key + "','','关于我们" + key + "',1,1)");
+            Site.Insert("Insert Into [vallaTro_WeiXin_Menu] ([FatherID],[ChildID],[ChildIDs],[DeepPath],[MenuType],[Name],[MenuKey],[MenuUrl],[MenuContents],[Display],[OrderNum]) Values (0,'','',0,'click','关于','" + key + "','','关于我们" + key + "',1,1)");
             Site.Scalar("Update [vallaTro_WeiXin_Menu] Set [Cid]=[ID] Where [MenuKey]='" + key + "'");
             Assert.Contains("<Content><![CDATA[关于我们" + key + "]]></Content>", Event("oClick", "CLICK", key));
         }
