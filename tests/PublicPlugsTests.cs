@@ -116,13 +116,22 @@ namespace vallaTro.Tests
             // web.config changes restart the application; Mono loses a request sent while it unloads, so wait for it.
             using (Site.Config("web.config", "//appSettings/add[@key='WebPageCache']/@value", "true"))
             {
-                Thread.Sleep(3000);
-                Assert.Contains("K1" + g, site.Get("/special.aspx?ID=" + sid));
+                Assert.Contains("K1" + g, AfterRestart(site, "/special.aspx?ID=" + sid));
                 Db("Update [vallaTro_Content] Set [Title] = @p0 Where [ID] = @p1", "K2" + g, aid);
                 Assert.Contains("K1" + g, site.Get("/special.aspx?ID=" + sid));
             }
-            Thread.Sleep(3000);
-            Assert.Contains("K2" + g, site.Get("/special.aspx?ID=" + sid));
+            Assert.Contains("K2" + g, AfterRestart(site, "/special.aspx?ID=" + sid));
+        }
+
+        static string AfterRestart(Site site, string path)
+        {
+            string html = null;
+            for (int i = 0; i < 3 && (html == null || site.Status != System.Net.HttpStatusCode.OK); i++)
+            {
+                Thread.Sleep(3000);
+                html = site.Get(path);
+            }
+            return html;
         }
 
         [Fact]
