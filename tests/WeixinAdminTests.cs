@@ -58,7 +58,7 @@ namespace vallaTro.Tests
         /// <summary>What the WeChat API stand-in holds, its JSON read as XML.</summary>
         static XElement State()
         {
-            string url = "http://127.0.0.1:" + (int.Parse(Environment.GetEnvironmentVariable("PORT") ?? "18080") + 1) + "/_state";
+            string url = XDocument.Load(Path.Combine(Site.Web, "web.config")).Descendants("add").First(e => (string)e.Attribute("key") == "WeixinApiHost").Attribute("value").Value + "/_state";
             using (var r = JsonReaderWriterFactory.CreateJsonReader(new WebClient().DownloadData(url), XmlDictionaryReaderQuotas.Max)) return XElement.Load(r);
         }
 
@@ -86,6 +86,7 @@ namespace vallaTro.Tests
             Dial(s, "&parentid=" + a, a, 1, "G" + k);
             int g = Id("vallaTro_WeiXin_Dial", "G" + k);
             Assert.Contains("|&#8211;</span>&nbsp;G" + k, s.Get(DialPage));
+            Assert.Matches(">(\u00A0\u00A0\u00A0\u00A0)+├ A" + k + "<", HttpUtility.HtmlDecode(s.Get(DialPage + "?act=guide&parentid=" + t)));
 
             Dial(s, "&id=" + a, b, 1, "A" + k);
             Assert.Equal(HttpStatusCode.Found, s.Status);

@@ -5,6 +5,7 @@ using System.Net;
 using System.Security;
 using System.Security.Cryptography;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Xml;
 using ICSharpCode.SharpZipLib.Zip;
 using Xunit;
@@ -190,11 +191,13 @@ namespace vallaTro.Tests
             Assert.StartsWith("100|&&|", Soap("Interface_Backup_Del", "<byFilePath>" + backup[2] + "</byFilePath>"));
             Assert.False(File.Exists(zip));
             Directory.Delete(Path.GetDirectoryName(zip));
+            Assert.Equal(Regex.Matches(files, "\"name\": ").Count, Regex.Matches(Soap("Interface_FileCheck"), "\"name\": ").Count);
         }
 
         [Fact]
         public void IFairyFastLoginCodeSignsTheAdminInOnce()
         {
+            Assert.Equal("", Site.Scalar("Select [SecurityCode] From [vallaTro_User] Where [UserName]='admin'"));
             string[] answer = Parts(Soap("Interface_Tool_FastLogin"));
             Assert.Equal("100", answer[0]);
             string url = "/admin/login.aspx?act=fastlogin&username=admin&code=" + answer[1];

@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Configuration;
 using System.Data;
 using System.Data.Common;
+using System.Linq;
 
 namespace vallaTro.DAL
 {
@@ -115,7 +117,7 @@ namespace vallaTro.DAL
 
         public static DataSet GetListByPage(string table, string strWhere, string orderby, int startIndex, int endIndex)
         {
-            return Query("Select * From (Select ROW_NUMBER() OVER (Order By " + ((orderby == null || orderby.Trim() == "") ? "[ID] Desc" : orderby) + ") As [Row], T.* From [" + table + "] T" + Where(strWhere) + ") TT Where TT.[Row] Between @StartIndex And @EndIndex",
+            return Query("Select * From (Select ROW_NUMBER() OVER (Order By " + ((orderby == null || orderby.Trim() == "") ? "[ID] Desc" : orderby) + ") As [Row], T.* From [" + table + "] T" + Where(strWhere) + ") TT Where TT.[Row] Between @StartIndex And @EndIndex Order By TT.[Row]",
                 MakeParam("@StartIndex", startIndex + 1), MakeParam("@EndIndex", endIndex));
         }
 
@@ -124,18 +126,18 @@ namespace vallaTro.DAL
             return Convert.ToInt32(GetSingle(sql + ";select @@IDENTITY", ps));
         }
 
-        public static string IDList(string IDlist)
+        public static bool DeleteIDList(string table, string IDlist)
         {
-            string vList = "";
+            List<DbParameter> vParams = new List<DbParameter>();
             int vID;
             foreach (string s in (IDlist ?? "").Split(','))
             {
                 if (int.TryParse(s.Trim(), out vID))
                 {
-                    vList += (vList == "" ? "" : ",") + vID;
+                    vParams.Add(MakeParam("@ID" + vParams.Count, vID));
                 }
             }
-            return vList;
+            return vParams.Count > 0 && ExecuteSql("Delete From [" + table + "] Where [ID] In (" + string.Join(",", vParams.Select(p => p.ParameterName)) + ")", vParams.ToArray()) > 0;
         }
         #endregion
 

@@ -28,8 +28,7 @@ namespace vallaTro.DAL.SQLServer
 
         public bool DeleteList(string IDlist)
         {
-            string vList = DbHelperSQL.IDList(IDlist);
-            return vList != "" && DbHelperSQL.ExecuteSql("Delete From [vallaTro_WeiXin_Menu] Where [ID] In (" + vList + ")") > 0;
+            return DbHelperSQL.DeleteIDList("vallaTro_WeiXin_Menu", IDlist);
         }
 
         public Model_vallaTro_WeiXin_Menu GetModel(int ID)

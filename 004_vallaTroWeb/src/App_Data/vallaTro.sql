@@ -173,5 +173,5 @@ CREATE TABLE [vallaTro_WeiXin_User] (
 )
 GO
 INSERT INTO [vallaTro_User] ([UserGuid], [UserName], [UserPass], [UserTrueName], [UserType], [UserPower], [SecurityCode])
-VALUES ('5f3c2a9e-8d41-4b6a-9c07-2e1d6b8a4f13', 'admin', '7fef6171469e80d32c0559f88b377245', '管理员', 1, 'a4,c,c2,e5,f1,f2,f3,f4,f5', 'Xq7vLm2RtZ9wKp4N')
+VALUES ('5f3c2a9e-8d41-4b6a-9c07-2e1d6b8a4f13', 'admin', '7fef6171469e80d32c0559f88b377245', '管理员', 1, 'a4,c,c2,e5,f1,f2,f3,f4,f5', '')
 GO

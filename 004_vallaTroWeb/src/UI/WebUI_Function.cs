@@ -56,7 +56,7 @@ namespace vallaTro.Web.UI
             string vSpace = "";
             for (int i = 0; i < byLength; i++)
             {
-                vSpace += "&nbsp;&nbsp;&nbsp;&nbsp;";
+                vSpace += "\u00A0\u00A0\u00A0\u00A0";
             }
             return vSpace;
         }

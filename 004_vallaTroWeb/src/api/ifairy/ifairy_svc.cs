@@ -11,6 +11,7 @@ using System.Web.Hosting;
 
 namespace vallaTro.Web.api.ifairy
 {
+    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerCall)]
     public class ifairy_svc : iFairyInterface
     {
         public List<string> FileList = new List<string>();
