@@ -11,11 +11,6 @@ namespace vallaTro.Tests
     /// <summary>Jobs 16-18, 23-25: sign-in, dictionary, template editor, WeChat and plug-in settings, vote records.</summary>
     public class AdminPagesTests
     {
-        static string SignIn(Site s, string name, string pass)
-        {
-            return s.PostBack("/admin/login.aspx", s.Get("/admin/login.aspx"), new Dictionary<string, string> { { "txtUserName", name }, { "txtUserPass", pass }, { "Button_Login", "登录" } });
-        }
-
         /// <summary>The form's fields as a browser posts them (text boxes, text areas, selected options), changed by the given ones.</summary>
         static Dictionary<string, string> Form(string html, params string[] nameValues)
         {
@@ -46,15 +41,15 @@ namespace vallaTro.Tests
             var site = new Site();
             site.Get("/admin/weixin/weixin_settings.aspx");
             Assert.StartsWith("/admin/login.aspx?reurl=", site.Location);
-            Assert.Contains("用户名或密码错误!", SignIn(site, "admin", "wrong"));
-            SignIn(site, "admin", "admin888");
+            Assert.Contains("用户名或密码错误!", site.SignIn("admin", "wrong"));
+            site.SignIn("admin", "admin888");
             Assert.Equal("/admin/index.aspx", site.Location);
             Assert.Contains("extend_dict.aspx", site.Get("/admin/index.aspx"));
 
             string name = "u" + Guid.NewGuid().ToString("N").Substring(0, 8);
             Site.Scalar("Insert Into vallaTro_User (UserGuid, UserName, UserPass, UserType, UserPower) Values ('" + Guid.NewGuid() + "', '" + name + "', 'e10adc3949ba59abbe56e057f20f883e', 1, 'c')");
             var user = new Site();
-            SignIn(user, name, "123456");
+            user.SignIn(name, "123456");
             Assert.Contains("您没有此项操作的权限!", user.Get("/admin/extend/extend_dict.aspx"));
             Assert.Contains("txtTemplatepath", user.Get("/plugs/comment/manage.aspx"));
         }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Data;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -16,46 +15,21 @@ namespace vallaTro.Tests
         const string Com = "/plugs/comment/index.aspx", ComSet = "plugs/comment/setting.xml", DiggSet = "plugs/digg/setting.xml", Wc = "/plugs/webcollect/index.aspx";
         readonly string g = Guid.NewGuid().ToString("N").Substring(0, 12);
 
-        static DataTable Db(string sql, params object[] values)
-        {
-            using (var conn = Site.Open())
-            {
-                var cmd = conn.CreateCommand();
-                cmd.CommandText = sql;
-                for (int i = 0; i < values.Length; i++)
-                {
-                    var p = cmd.CreateParameter();
-                    p.ParameterName = "@p" + i;
-                    p.Value = values[i];
-                    cmd.Parameters.Add(p);
-                }
-                var dt = new DataTable();
-                using (var r = cmd.ExecuteReader()) dt.Load(r);
-                return dt;
-            }
-        }
-
-        static int Add(string table, params object[] kv)
-        {
-            var cols = Enumerable.Range(0, kv.Length / 2).Select(i => "[" + kv[2 * i] + "]");
-            var vals = Enumerable.Range(0, kv.Length / 2).Select(i => kv[2 * i + 1]).ToArray();
-            Db("Insert Into [" + table + "] (" + string.Join(",", cols) + ") Values (" + string.Join(",", vals.Select((v, i) => "@p" + i)) + ")", vals);
-            return Convert.ToInt32(Db("Select Max([ID]) From [" + table + "]").Rows[0][0]);
-        }
-
         static int Topic(string name, string template = "/template/default/special.html", int display = 1, string url = "")
         {
-            return Add("vallaTro_Special", "SpecialName", name, "SpecialTitle", "T" + name, "SpecialKeyword", "", "SpecialDescription", "", "SpecialTemplate", template, "SpecialUrl", url, "Display", display, "OrderNum", 0);
+            return Site.Insert("Insert Into [vallaTro_Special] ([SpecialName],[SpecialTitle],[SpecialKeyword],[SpecialDescription],[SpecialTemplate],[SpecialUrl],[Display],[OrderNum]) Values ('"
+                + name + "','T" + name + "','','','" + template + "','" + url + "'," + display + ",0)");
         }
 
         static int Article(int sid, string title, int display = 1, int isComment = 1, int isDigg = 1)
         {
-            return Add("vallaTro_Content", "Sid", sid, "Title", title, "Display", display, "IsComment", isComment, "IsDigg", isDigg, "DiggNumber", 0, "Createtime", DateTime.Now, "OrderNum", 0);
+            return Site.Insert("Insert Into [vallaTro_Content] ([Sid],[Title],[Display],[IsComment],[IsDigg]) Values (" + sid + ",'" + title + "'," + display + "," + isComment + "," + isDigg + ")");
         }
 
         static int Comment(int tid, string text, int display = 1, int replyTo = 0)
         {
-            return Add("vallaTro_Plugs_Comment", "Tid", tid, "CommentID", replyTo, "CommentNickname", "n", "CommentContents", text, "CommentTime", DateTime.Now, "CommentSupport", 0, "CommentOppose", 0, "Display", display);
+            return Site.Insert("Insert Into [vallaTro_Plugs_Comment] ([Tid],[CommentID],[CommentNickname],[CommentContents],[CommentTime],[CommentSupport],[CommentOppose],[Display]) Values ("
+                + tid + "," + replyTo + ",'n','" + text + "',GetDate(),0,0," + display + ")");
         }
 
         static Dictionary<string, string> Form(params string[] kv)
@@ -79,8 +53,8 @@ namespace vallaTro.Tests
 
             string tpl = "/template/t" + g + ".html";
             File.WriteAllText(Site.Web + tpl, "{mytag:tag" + g + "}{if:{field:Display}==1}open{else}shut{/if}{list:content where=\"Sid={field:ID} And Display=1\" order=\"ID\" size=\"1\" paged=\"1\"}[{item:Title}]{/list}{page}");
-            Add("vallaTro_Custom_Tags", "Name", "tag" + g, "Contents", "My" + g);
-            Db("Update [vallaTro_Special] Set [SpecialTemplate] = @p0 Where [ID] = @p1", tpl, sid);
+            Site.Scalar("Insert Into [vallaTro_Custom_Tags] ([Name],[Contents]) Values ('tag" + g + "','My" + g + "')");
+            Site.Scalar("Update [vallaTro_Special] Set [SpecialTemplate] = '" + tpl + "' Where [ID] = " + sid);
             try
             {
                 using (Site.Config("config/sys.config", "//UrlRewriter", "1"))
@@ -117,7 +91,7 @@ namespace vallaTro.Tests
             using (Site.Config("web.config", "//appSettings/add[@key='WebPageCache']/@value", "true"))
             {
                 Assert.Contains("K1" + g, AfterRestart(site, "/special.aspx?ID=" + sid));
-                Db("Update [vallaTro_Content] Set [Title] = @p0 Where [ID] = @p1", "K2" + g, aid);
+                Site.Scalar("Update [vallaTro_Content] Set [Title] = 'K2" + g + "' Where [ID] = " + aid);
                 Assert.Contains("K1" + g, site.Get("/special.aspx?ID=" + sid));
             }
             Assert.Contains("K2" + g, AfterRestart(site, "/special.aspx?ID=" + sid));
@@ -164,7 +138,7 @@ namespace vallaTro.Tests
             var site = new Site();
             site.Get(Com + "?tid=" + tid);
             Assert.Equal("E100", site.Post(Com + "?Act=commentsubmit", Form("sTid", tid.ToString(), "sCommentNickname", "nick", "sCommentContents", "hello" + g), Com + "?tid=" + tid));
-            var row = Db("Select * From [vallaTro_Plugs_Comment] Where [Tid] = @p0", tid).Rows[0];
+            var row = Site.Query("Select * From [vallaTro_Plugs_Comment] Where [Tid] = " + tid).Rows[0];
             Assert.Equal("hello" + g, row["CommentContents"]);
             Assert.Equal("127.0.0.1", row["CommentIP"]);
             Assert.Equal(1, row["Display"]);
@@ -188,7 +162,7 @@ namespace vallaTro.Tests
             Assert.Contains("请勿外部提交!", site.Post(Com + "?Act=commentsubmit", Form("sTid", tid.ToString(), "sCommentContents", "x"), null));
             using (Site.Config(ComSet, "//key[@name='auditdisplay']/@value", "1"))
                 Assert.Equal("E101", post(tid, "audit" + g, ""));
-            Assert.Equal(0, Db("Select [Display] From [vallaTro_Plugs_Comment] Where [Tid] = @p0", tid).Rows[0][0]);
+            Assert.Equal(0, Site.Scalar("Select [Display] From [vallaTro_Plugs_Comment] Where [Tid] = " + tid));
             Assert.Equal("E000", post(tid, "again", ""));
         }
 
@@ -201,34 +175,26 @@ namespace vallaTro.Tests
             Assert.Equal("1", site.Get(url + "1"));
             Assert.Equal("E000", site.Get(url + "1"));
             Assert.Equal("1", new Site().Get(url + "0"));
-            var row = Db("Select [CommentSupport], [CommentOppose] From [vallaTro_Plugs_Comment] Where [ID] = @p0", cid).Rows[0];
+            var row = Site.Query("Select [CommentSupport], [CommentOppose] From [vallaTro_Plugs_Comment] Where [ID] = " + cid).Rows[0];
             Assert.Equal(1, row[0]);
             Assert.Equal(1, row[1]);
         }
 
         [Fact]
-        public void VoteRecordsPointsAndAnswersTotal()
+        public void VoteRecordsPointsAndRefusesOverMaxUnknownClosedAndRepeat()
         {
-            int aid = Article(0, "V" + g);
-            using (Site.Config(DiggSet, "//key[@name='timeinterval']/@value", "0"))
-                Assert.Equal("3", new Site().Get("/plugs/digg/index.aspx?Act=contentdigg&sTitleId=" + aid + "&sDiggPoint=3"));
-            var row = Db("Select [DiggIP], [DiggPoint] From [vallaTro_Plugs_Digg] Where [Tid] = @p0", aid).Rows[0];
-            Assert.Equal("127.0.0.1", row[0]);
-            Assert.Equal(3, row[1]);
-            Assert.Equal(3, Db("Select [DiggNumber] From [vallaTro_Content] Where [ID] = @p0", aid).Rows[0][0]);
-        }
-
-        [Fact]
-        public void VoteRefusesOverMaxUnknownClosedAndRepeat()
-        {
-            int aid = Article(0, "VE" + g), closed = Article(0, "VX" + g, 1, 1, 0);
+            int aid = Article(0, "V" + g), closed = Article(0, "VX" + g, 1, 1, 0);
             var site = new Site();
             Func<object, int, string> vote = (t, p) => site.Get("/plugs/digg/index.aspx?Act=contentdigg&sTitleId=" + t + "&sDiggPoint=" + p);
             Assert.Equal("E001", vote(aid, 6));
             Assert.Equal("E002", vote(99999999, 1));
             Assert.Equal("E003", vote(closed, 1));
             using (Site.Config(DiggSet, "//key[@name='timeinterval']/@value", "0"))
-                Assert.Equal("1", vote(aid, 1));
+                Assert.Equal("3", vote(aid, 3));
+            var row = Site.Query("Select [DiggIP], [DiggPoint] From [vallaTro_Plugs_Digg] Where [Tid] = " + aid).Rows[0];
+            Assert.Equal("127.0.0.1", row[0]);
+            Assert.Equal(3, row[1]);
+            Assert.Equal(3, Site.Scalar("Select [DiggNumber] From [vallaTro_Content] Where [ID] = " + aid));
             Assert.Equal("E000", vote(aid, 1));
         }
 
@@ -238,11 +204,11 @@ namespace vallaTro.Tests
             string png = "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNk+M9QDwADhgGAWjR9awAAAABJRU5ErkJggg==";
             var site = new Site();
             Assert.Equal("[ok]", site.Post(Wc, Form("Title", "W" + g, "UserName", "admin", "UserPass", "admin888", "Contents", "<p><img src=\"data:image/png;base64," + png + "\" /></p>")));
-            var row = Db("Select [ID], [Contents] From [vallaTro_Content] Where [Title] = @p0", "W" + g).Rows[0];
+            var row = Site.Query("Select [ID], [Contents] From [vallaTro_Content] Where [Title] = 'W" + g + "'").Rows[0];
             string path = Regex.Match((string)row[1], "src=\"(/upload/[^\"]+\\.png)\"").Groups[1].Value;
             Assert.Equal(Convert.FromBase64String(png), File.ReadAllBytes(Site.Web + path));
             File.Delete(Site.Web + path);
-            Assert.Equal(row[0], Db("Select [Aid] From [vallaTro_Upload] Where [Dir] = @p0", path).Rows[0][0]);
+            Assert.Equal(row[0], Site.Scalar("Select [Aid] From [vallaTro_Upload] Where [Dir] = '" + path + "'"));
             Assert.Equal("1", site.Post(Wc, Form("Act", "checktitle", "Title", "W" + g)));
             Assert.Equal("0", site.Post(Wc, Form("Act", "checktitle", "Title", "N" + g)));
         }

@@ -71,12 +71,17 @@ namespace vallaTro.Tests
             return Encoding.UTF8.GetString(Bytes);
         }
 
+        /// <summary>Posts the login form; gives the page that answers.</summary>
+        public string SignIn(string name, string pass)
+        {
+            return PostBack("/admin/login.aspx", Get("/admin/login.aspx"), new Dictionary<string, string> { { "txtUserName", name }, { "txtUserPass", pass }, { "Button_Login", "登录" } });
+        }
+
         /// <summary>Signs the seed admin in.</summary>
         public static Site Admin()
         {
             var site = new Site();
-            string page = site.Get("/admin/login.aspx");
-            site.PostBack("/admin/login.aspx", page, new Dictionary<string, string> { { "txtUserName", "admin" }, { "txtUserPass", "admin888" }, { "Button_Login", "登录" } });
+            site.SignIn("admin", "admin888");
             return site;
         }
 

@@ -36,6 +36,11 @@ namespace vallaTro.Tests
                 site.Get("/special.aspx?ID=x");
                 Assert.Null(site.Location);
             }
+            using (Site.Config(Sys, "//IPLockType", "2", "//IPLockList", "10.0.0.9"))
+            {
+                site.Get("/special.aspx?ID=x");
+                Assert.Equal("/error.aspx?act=2", site.Location);
+            }
             using (Site.Config(Sys, "//IPLockType", "1", "//IPLockList", "127.0.0.1", "//IPLockRange", "2"))
             {
                 site.Get("/special.aspx?ID=x");

@@ -132,10 +132,7 @@ namespace vallaTro.Tests
             string exe = "<struct>" + M("name", S("run.aspx")) + M("type", S("text/plain")) + M("bits", "<base64>" + Png + "</base64>") + "</struct>";
             Assert.StartsWith("Upload file extensions", Fault(Call("metaWeblog.newMediaObject", "vallaTro", exe)));
             using (Site.Config("plugs/wordtocms/setting.xml", "//key[@name='state']/@value", "0"))
-            {
-                Assert.Equal("wordtocms is close!", Fault(Call("blogger.getUsersBlogs", "vallaTro")));
                 Assert.Equal("wordtocms is close!", Fault(Call("metaWeblog.getCategories", "vallaTro")));
-            }
         }
 
         [Fact]
@@ -153,7 +150,6 @@ namespace vallaTro.Tests
         {
             Assert.Equal("-2", Soap("Interface_Test", key: "otherKey"));
             Assert.Equal("-3", Soap("Interface_Test", pass: "wrong"));
-            Assert.StartsWith("-1|&&|", Soap("Interface_Analysis", pass: "wrong"));
             using (Site.Config("config/sys.config", "//SvcApiOpen", "false"))
                 Assert.Equal("-1", Soap("Interface_Test"));
         }

@@ -1,5 +1,5 @@
 // Stand-in for XML-RPC.NET (CookComputing.XmlRpc): XmlRpcService, an IHttpHandler that answers a POSTed XML-RPC
-// methodCall with the method marked [XmlRpcMethod] on the service's interfaces (or class), as a methodResponse or a fault.
+// methodCall with the method marked [XmlRpcMethod] on the service's interfaces, as a methodResponse or a fault.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -14,8 +14,6 @@ namespace CookComputing.XmlRpc
 {
     public class XmlRpcService : IHttpHandler
     {
-        private static readonly string[] vDateFormats = { "yyyyMMdd'T'HH:mm:ss", "yyyy-MM-dd'T'HH:mm:ss", "yyyyMMdd'T'HH:mm:ssK", "yyyy-MM-dd'T'HH:mm:ssK", "yyyyMMdd'T'HHmmss" };
-
         private struct FaultInfo
         {
             public int faultCode;
@@ -95,9 +93,7 @@ namespace CookComputing.XmlRpc
         #region 请求解析
         private MethodInfo Fun_FindMethod(string byName)
         {
-            List<Type> vTypes = new List<Type>(GetType().GetInterfaces());
-            vTypes.Add(GetType());
-            foreach (Type vType in vTypes)
+            foreach (Type vType in GetType().GetInterfaces())
             {
                 foreach (MethodInfo vMethod in vType.GetMethods(BindingFlags.Public | BindingFlags.Instance))
                 {
@@ -152,11 +148,9 @@ namespace CookComputing.XmlRpc
                 case "int":
                     return int.Parse(vText.Trim(), CultureInfo.InvariantCulture);
                 case "boolean":
-                    return vText.Trim() == "1" || vText.Trim().ToLower() == "true";
-                case "double":
-                    return double.Parse(vText.Trim(), CultureInfo.InvariantCulture);
+                    return vText.Trim() == "1";
                 case "dateTime.iso8601":
-                    return DateTime.ParseExact(vText.Trim(), vDateFormats, CultureInfo.InvariantCulture, DateTimeStyles.None);
+                    return DateTime.ParseExact(vText.Trim(), "yyyyMMdd'T'HH:mm:ss", CultureInfo.InvariantCulture);
                 case "base64":
                     return Convert.FromBase64String(vText);
                 case "struct":
@@ -243,12 +237,7 @@ namespace CookComputing.XmlRpc
         private static void Fun_WriteValue(XmlWriter byWriter, object byValue)
         {
             byWriter.WriteStartElement("value");
-            if (byValue == null)
-            {
-                byWriter.WriteStartElement("nil");
-                byWriter.WriteEndElement();
-            }
-            else if (byValue is string)
+            if (byValue is string)
             {
                 byWriter.WriteElementString("string", (string)byValue);
             }
@@ -259,10 +248,6 @@ namespace CookComputing.XmlRpc
             else if (byValue is bool)
             {
                 byWriter.WriteElementString("boolean", (bool)byValue ? "1" : "0");
-            }
-            else if (byValue is double)
-            {
-                byWriter.WriteElementString("double", ((double)byValue).ToString("R", CultureInfo.InvariantCulture));
             }
             else if (byValue is DateTime)
             {
@@ -285,10 +270,6 @@ namespace CookComputing.XmlRpc
                 }
                 byWriter.WriteEndElement();
                 byWriter.WriteEndElement();
-            }
-            else if (byValue is IConvertible)
-            {
-                throw new XmlRpcFaultException(0, "unsupported return type: " + byValue.GetType().FullName);
             }
             else
             {

@@ -17,19 +17,16 @@ using Senparc.Weixin.MP.Exceptions;
 
 namespace Senparc.Weixin.MP
 {
-    public enum UploadMediaFileType { image, thumb }
+    public enum UploadMediaFileType { image }
 }
 
 namespace Senparc.Weixin.MP.Exceptions
 {
     public class ErrorJsonResultException : Exception
     {
-        public WxJsonResult JsonResult { get; private set; }
-
         public ErrorJsonResultException(WxJsonResult jsonResult, string url)
             : base("微信接口返回错误（" + url + "）：errcode=" + (int)jsonResult.errcode + "，errmsg=" + jsonResult.errmsg)
         {
-            JsonResult = jsonResult;
         }
     }
 }

@@ -44,21 +44,14 @@ namespace Senparc.Weixin.MP.Entities
         public string FromUserName { get; set; }
         public DateTime CreateTime { get; set; }
         public string MsgType { get; set; }
-        public long MsgId { get; set; }
     }
 
     public class RequestMessageText : RequestMessageBase { public string Content { get; set; } }
-    public class RequestMessageImage : RequestMessageBase { public string PicUrl { get; set; } public string MediaId { get; set; } }
-    public class RequestMessageVoice : RequestMessageBase { public string MediaId { get; set; } public string Format { get; set; } }
-    public class RequestMessageVideo : RequestMessageBase { public string MediaId { get; set; } public string ThumbMediaId { get; set; } }
-    public class RequestMessageLink : RequestMessageBase { public string Title { get; set; } public string Description { get; set; } public string Url { get; set; } }
-    public class RequestMessageLocation : RequestMessageBase
-    {
-        public double Location_X { get; set; }
-        public double Location_Y { get; set; }
-        public int Scale { get; set; }
-        public string Label { get; set; }
-    }
+    public class RequestMessageImage : RequestMessageBase { }
+    public class RequestMessageVoice : RequestMessageBase { }
+    public class RequestMessageVideo : RequestMessageBase { }
+    public class RequestMessageLink : RequestMessageBase { }
+    public class RequestMessageLocation : RequestMessageBase { }
 
     public interface IRequestMessageEventBase : IRequestMessageBase
     {
@@ -72,25 +65,13 @@ namespace Senparc.Weixin.MP.Entities
         public string EventKey { get; set; }
     }
 
-    public class RequestMessageEvent_Subscribe : RequestMessageEventBase { public string Ticket { get; set; } }
+    public class RequestMessageEvent_Subscribe : RequestMessageEventBase { }
     public class RequestMessageEvent_Unsubscribe : RequestMessageEventBase { }
     public class RequestMessageEvent_Click : RequestMessageEventBase { }
     public class RequestMessageEvent_View : RequestMessageEventBase { }
-    public class RequestMessageEvent_Scan : RequestMessageEventBase { public string Ticket { get; set; } }
-    public class RequestMessageEvent_Location : RequestMessageEventBase
-    {
-        public double Latitude { get; set; }
-        public double Longitude { get; set; }
-        public double Precision { get; set; }
-    }
-    public class RequestMessageEvent_MassSendJobFinish : RequestMessageEventBase
-    {
-        public string Status { get; set; }
-        public int TotalCount { get; set; }
-        public int FilterCount { get; set; }
-        public int SentCount { get; set; }
-        public int ErrorCount { get; set; }
-    }
+    public class RequestMessageEvent_Scan : RequestMessageEventBase { }
+    public class RequestMessageEvent_Location : RequestMessageEventBase { }
+    public class RequestMessageEvent_MassSendJobFinish : RequestMessageEventBase { }
     public class RequestMessageEvent_Scancode_Push : RequestMessageEventBase { }
     public class RequestMessageEvent_Scancode_Waitmsg : RequestMessageEventBase { }
     public class RequestMessageEvent_Pic_Sysphoto : RequestMessageEventBase { }
@@ -144,19 +125,9 @@ namespace Senparc.Weixin.MP.Entities
         public List<Article> Articles { get; set; } = new List<Article>();
     }
 
-    public class Music
-    {
-        public string Title { get; set; }
-        public string Description { get; set; }
-        public string MusicUrl { get; set; }
-        public string HQMusicUrl { get; set; }
-        public string ThumbMediaId { get; set; }
-    }
-
     public class ResponseMessageMusic : ResponseMessageBase
     {
         public override string MsgType { get { return "music"; } }
-        public Music Music { get; set; } = new Music();
     }
     #endregion
 }

@@ -119,12 +119,6 @@ namespace Senparc.Weixin.MP.Helpers
                 xml.Add(new XElement("ArticleCount", news.Articles.Count), new XElement("Articles", news.Articles.Select(a => new XElement("item",
                     Cdata("Title", a.Title), Cdata("Description", a.Description), Cdata("PicUrl", a.PicUrl), Cdata("Url", a.Url)))));
             }
-            else if (message is ResponseMessageMusic music)
-            {
-                Music m = music.Music ?? new Music();
-                xml.Add(new XElement("Music", Cdata("Title", m.Title), Cdata("Description", m.Description), Cdata("MusicUrl", m.MusicUrl),
-                    Cdata("HQMusicUrl", m.HQMusicUrl), Cdata("ThumbMediaId", m.ThumbMediaId)));
-            }
             return new XDocument(xml);
         }
 

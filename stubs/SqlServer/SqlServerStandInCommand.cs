@@ -69,16 +69,12 @@ namespace SqlServerStandIn
 
         #region T-SQL -> SQLite
         static readonly Regex rxTop = new Regex(@"\Gselect(\s+distinct)?\s+top\s*(?:\(\s*([^()]+?)\s*\)|(\d+|@\w+))", RegexOptions.IgnoreCase);
-        static readonly Regex rxDateDiff = new Regex(@"\bDateDiff\s*\(\s*(\w+)\s*,", RegexOptions.IgnoreCase);
         static readonly Regex rxDateDiffOpen = new Regex(@"\bDateDiff\s*\(\s*$", RegexOptions.IgnoreCase);
         static readonly KeyValuePair<Regex, string>[] rxFix =
         {
-            Fix(@"\bint(\s+NOT\s+NULL)?\s+IDENTITY\s*\(\s*\d+\s*,\s*\d+\s*\)(\s+NOT\s+NULL)?(\s+PRIMARY\s+KEY)?(\s+(NON)?CLUSTERED)?", "INTEGER PRIMARY KEY AUTOINCREMENT"),
+            Fix(@"\bint\s+IDENTITY\s*\(\s*1\s*,\s*1\s*\)\s+NOT\s+NULL\s+PRIMARY\s+KEY", "INTEGER PRIMARY KEY AUTOINCREMENT"),
             Fix(@"\bGETDATE\s*\(\s*\)", "(datetime('now','localtime'))"),
-            Fix(@"@@IDENTITY\b|\bSCOPE_IDENTITY\s*\(\s*\)", "last_insert_rowid()"),
-            Fix(@"\bISNULL\s*\(", "IFNULL("),
-            Fix(@"\bLEN\s*\(", "LENGTH("),
-            Fix(@"\bdbo\.", ""),
+            Fix(@"@@IDENTITY\b", "last_insert_rowid()"),
         };
 
         static KeyValuePair<Regex, string> Fix(string pattern, string to)
@@ -128,15 +124,10 @@ namespace SqlServerStandIn
                 if (p.Length == 0) continue;
                 if (IsQuoted(p))
                 {
-                    if (p.Equals("[dbo]", StringComparison.OrdinalIgnoreCase) && k + 1 < vParts.Count && vParts[k + 1].StartsWith("."))
-                    { vParts[k + 1] = vParts[k + 1].Substring(1); continue; }
-                    int b = sb.Length;
-                    if (p[0] == '\'' && b > 0 && (sb[b - 1] == 'N' || sb[b - 1] == 'n') && (b == 1 || !char.IsLetterOrDigit(sb[b - 2]) && sb[b - 2] != '_')) sb.Length--;
                     if (p[0] == '"' && p.Length > 1 && k > 0 && rxDateDiffOpen.IsMatch(vParts[k - 1])) p = "'" + p.Substring(1, p.Length - 2) + "'";
                     sb.Append(p);
                     continue;
                 }
-                p = rxDateDiff.Replace(p, "DateDiff('$1',");
                 foreach (KeyValuePair<Regex, string> f in rxFix) p = f.Key.Replace(p, f.Value);
                 for (int n = 0; n < p.Length; n++)
                 {
@@ -185,23 +176,15 @@ namespace SqlServerStandIn
         }
     }
 
-    // DateDiff(datepart, a, b): whole datepart boundaries crossed from a to b, as SQL Server counts them.
+    // DateDiff("s", a, b): whole second boundaries crossed from a to b, as SQL Server counts them.
     [SqliteFunction(Name = "DateDiff", Arguments = 3, FuncType = FunctionType.Scalar)]
     public class SqlServerStandInDateDiff : SqliteFunction
     {
         public override object Invoke(object[] args)
         {
             if (args[1] == null || args[1] is DBNull || args[2] == null || args[2] is DBNull) return null;
-            long vUnit;
-            switch (Convert.ToString(args[0]).Trim().ToLowerInvariant())
-            {
-                case "s": case "ss": case "second": vUnit = TimeSpan.TicksPerSecond; break;
-                case "n": case "mi": case "minute": vUnit = TimeSpan.TicksPerMinute; break;
-                case "h": case "hh": case "hour": vUnit = TimeSpan.TicksPerHour; break;
-                case "d": case "dd": case "day": vUnit = TimeSpan.TicksPerDay; break;
-                default: throw new ArgumentException("DateDiff datepart not supported: " + args[0]);
-            }
-            return SqlServerStandInCommand.ParseDate(args[2]).Ticks / vUnit - SqlServerStandInCommand.ParseDate(args[1]).Ticks / vUnit;
+            if (Convert.ToString(args[0]) != "s") throw new ArgumentException("DateDiff datepart not supported: " + args[0]);
+            return SqlServerStandInCommand.ParseDate(args[2]).Ticks / TimeSpan.TicksPerSecond - SqlServerStandInCommand.ParseDate(args[1]).Ticks / TimeSpan.TicksPerSecond;
         }
     }
 }

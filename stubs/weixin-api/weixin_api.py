@@ -1,6 +1,6 @@
 # Stand-in for WeChat's official-account API server (api.weixin.qq.com), which can't be reached here.
 # Python 3 standard library only; listens on 127.0.0.1.
-# python3 weixin_api.py --port 18081 --appid APPID --secret SECRET --users users.json [--state state.json]
+# python3 weixin_api.py --port 18081 --appid APPID --secret SECRET --users users.json
 import argparse
 import email.parser
 import email.policy
@@ -20,12 +20,6 @@ class ApiError(Exception):
     def __init__(self, errcode, errmsg):
         super().__init__(errmsg)
         self.errcode, self.errmsg = errcode, errmsg
-
-
-def save_state():
-    if ARGS.state:
-        with open(ARGS.state, "w", encoding="utf-8") as f:
-            json.dump(STATE, f, ensure_ascii=False, indent=1)
 
 
 def new_media_id():
@@ -77,8 +71,8 @@ def token(q):
     tok = secrets.token_urlsafe(96)
     now = int(time.time())
     STATE["tokens"] = {t: exp for t, exp in STATE["tokens"].items() if exp > now}
-    STATE["tokens"][tok] = now + ARGS.expires_in
-    return {"access_token": tok, "expires_in": ARGS.expires_in}
+    STATE["tokens"][tok] = now + 7200
+    return {"access_token": tok, "expires_in": 7200}
 
 
 def menu_create(q, h, body):
@@ -101,12 +95,6 @@ def menu_create(q, h, body):
     return {"errcode": 0, "errmsg": "ok"}
 
 
-def menu_get(q, h, body):
-    if STATE["menu"] is None:
-        raise ApiError(46003, "menu no exist")
-    return {"menu": STATE["menu"]}
-
-
 def menu_delete(q, h, body):
     STATE["menu"] = None
     return {"errcode": 0, "errmsg": "ok"}
@@ -114,14 +102,13 @@ def menu_delete(q, h, body):
 
 def media_upload(q, h, body):
     mtype = q.get("type")
-    if mtype not in ("image", "voice", "video", "thumb"):
+    if mtype != "image":
         raise ApiError(40004, "invalid media type")
     name, data = read_files(h, body)
     mid, now = new_media_id(), int(time.time())
     STATE["media"][mid] = {"type": mtype, "filename": name, "size": len(data),
                            "md5": hashlib.md5(data).hexdigest(), "created_at": now}
-    key = "thumb_media_id" if mtype == "thumb" else "media_id"
-    return {"type": mtype, key: mid, "created_at": now}
+    return {"type": mtype, "media_id": mid, "created_at": now}
 
 
 def media_uploadnews(q, h, body):
@@ -180,7 +167,7 @@ def mass_sendall(q, h, body):
     data = read_json(body)
     msgtype, media_id = check_message(data)
     flt = data.get("filter")
-    if not isinstance(flt, dict) or not flt.get("is_to_all") and not flt.get("group_id") and not flt.get("tag_id"):
+    if not isinstance(flt, dict) or not flt.get("is_to_all") and not flt.get("group_id"):
         raise ApiError(40050, "invalid filter")
     msg_id = STATE["next_msg_id"]
     STATE["next_msg_id"] += 1
@@ -190,7 +177,6 @@ def mass_sendall(q, h, body):
 
 
 ROUTES = {
-    ("GET", "/cgi-bin/menu/get"): menu_get,
     ("GET", "/cgi-bin/menu/delete"): menu_delete,
     ("GET", "/cgi-bin/user/info"): user_info,
     ("POST", "/cgi-bin/menu/create"): menu_create,
@@ -229,7 +215,6 @@ class Handler(BaseHTTPRequestHandler):
                     if STATE["tokens"].get(q.get("access_token"), 0) <= time.time():
                         raise ApiError(40001, "invalid credential, access_token is invalid or not latest")
                     result = route(q, self, body)
-                save_state()
             except ApiError as e:
                 result = {"errcode": e.errcode, "errmsg": e.errmsg}
         self.answer(200, result)
@@ -247,15 +232,7 @@ if __name__ == "__main__":
     p.add_argument("--appid", required=True)
     p.add_argument("--secret", required=True)
     p.add_argument("--users", required=True, help="JSON file: openid -> user info")
-    p.add_argument("--state", help="JSON file that keeps the state across restarts")
-    p.add_argument("--expires-in", type=int, default=7200, help="access_token lifetime in seconds")
     ARGS = p.parse_args()
     with open(ARGS.users, encoding="utf-8") as f:
         USERS = json.load(f)
-    if ARGS.state:
-        try:
-            with open(ARGS.state, encoding="utf-8") as f:
-                STATE.update(json.load(f))
-        except FileNotFoundError:
-            pass
     ThreadingHTTPServer(("127.0.0.1", ARGS.port), Handler).serve_forever()
