@@ -46,11 +46,11 @@ namespace vallaTro.DALFactory
                 object _object = System.Reflection.Assembly.Load(_ClassSpace).CreateInstance(_ClassSpace + "." + ClassNamespace);
                 return _object;
             }
-            catch
+            catch (Exception ex)
             {
                 // Any failure, such as the assembly not loading or a constructor throwing, is
-                // swallowed, so callers must treat null as "no implementation available".
-                return null;
+                // passed on with the class name and its cause.
+                throw new InvalidOperationException("vallaTro.DAL." + ClassNamespace + " could not be created.", ex);
             }
         }
 
