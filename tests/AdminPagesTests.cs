@@ -118,6 +118,33 @@ namespace vallaTro.Tests
         }
 
         [Fact]
+        public void TemplateEditorLinksKeepQuotedNamesShowWriteTimeAndOfferNoSaveForUnreadFile()
+        {
+            var site = Site.Admin();
+            const string page = "/admin/sys/sys_templateedit.aspx";
+            string d = "it's #" + Guid.NewGuid().ToString("N").Substring(0, 8), dir = Path.Combine(Site.Web, "template", d), file = Path.Combine(dir, "a.html");
+            Func<string, string, string> link = (html, text) => Uri.UnescapeDataString(HttpUtility.HtmlDecode(Regex.Match(html, "<a[^>]* href=\"([^\"]*)\"[^>]*>" + text + "</a>").Groups[1].Value));
+            Directory.CreateDirectory(dir);
+            try
+            {
+                File.WriteAllText(file, "x");
+                File.SetLastWriteTime(file, new DateTime(2019, 5, 6, 7, 8, 9));
+                File.SetLastAccessTime(file, new DateTime(2020, 1, 1));
+                string row = Regex.Match(site.Get(page), "<td>" + Regex.Escape(HttpUtility.HtmlEncode(d)) + "</td>.*?</tr>").Value;
+                Assert.Equal("javascript:js_tlEdit('redir', '/template','" + d.Replace("'", "\\u0027") + "');", link(row, "更名"));
+                string html = site.Get(page + HttpUtility.HtmlDecode(Regex.Match(row, "href=\"([^\"]*)\">进入").Groups[1].Value));
+                Assert.Contains("<td>a.html</td><td>", html);
+                Assert.Contains("<td>2019/5/6 7:08:09</td>", html);
+                Assert.Equal("javascript:js_tlEdit('mkdir','/template/" + d.Replace("'", "\\u0027") + "','');", link(html, "新建文件夹"));
+
+                html = site.Get(page + "?act=edit&baseurl=" + HttpUtility.UrlEncode("/template/" + d + "/none.html"));
+                Assert.Contains("文件读取失败！", html);
+                Assert.DoesNotContain("Button_Submit", html);
+            }
+            finally { Directory.Delete(dir, true); }
+        }
+
+        [Fact]
         public void WeiXinSettingsShowSaveAndRefuseNonNumericMinutes()
         {
             const string page = "/admin/weixin/weixin_settings.aspx";
@@ -183,6 +210,7 @@ namespace vallaTro.Tests
             string html = site.Get(page + "?skeytype=Tid&skey=" + tid);
             Assert.Contains("10.9.9.9", html);
             site.Get(page + "?act=delete&id=" + vote, page);
+            Assert.Contains("不存在", site.Get(page + "?act=delete&id=" + vote, page));
             Assert.Equal("7", Site.Scalar("Select DiggNumber From vallaTro_Content Where ID = " + tid).ToString());
             Assert.Equal(0L, Convert.ToInt64(Site.Scalar("Select Count(*) From vallaTro_Plugs_Digg Where ID = " + vote)));
 

@@ -134,13 +134,17 @@ namespace vallaTro.Tests
         public void CommentPostStoresShownCommentWithIp()
         {
             int tid = Article(0, "CP" + g);
+            string admin = Site.Scalar("Select [ID] From [vallaTro_User] Where [UserName] = 'admin'").ToString();
             var site = new Site();
             site.Get(Com + "?tid=" + tid);
-            Assert.Equal("E100", site.Post(Com + "?Act=commentsubmit", Form("sTid", tid.ToString(), "sCommentNickname", "nick", "sCommentContents", "hello" + g), Com + "?tid=" + tid));
+            Assert.Equal("E100", site.Post(Com + "?Act=commentsubmit", Form("sTid", tid.ToString(), "sUserID", admin, "sCommentNickname", "nick", "sCommentContents", "hello" + g), Com + "?tid=" + tid));
             var row = Site.Query("Select * From [vallaTro_Plugs_Comment] Where [Tid] = " + tid).Rows[0];
             Assert.Equal("hello" + g, row["CommentContents"]);
             Assert.Equal("127.0.0.1", row["CommentIP"]);
             Assert.Equal(1, row["Display"]);
+            Assert.Equal(0, row["UserID"]);
+            Assert.Equal("E100", Site.Admin().Post(Com + "?Act=commentsubmit", Form("sTid", tid.ToString(), "sUserID", admin, "sCommentContents", "mine" + g), Com + "?tid=" + tid));
+            Assert.Equal(admin, Site.Scalar("Select [UserID] From [vallaTro_Plugs_Comment] Where [CommentContents] = 'mine" + g + "'").ToString());
         }
 
         [Fact]

@@ -18,6 +18,8 @@ namespace vallaTro.Tests
                 Assert.Equal("/error.aspx?act=3", site.Location);
                 site.Get("/admin/login.aspx");
                 Assert.Null(site.Location);
+                site.Get("/ADMIN/login.aspx");
+                Assert.Null(site.Location);
                 Assert.Contains("网站开放时间", site.Get("/error.aspx?act=3"));
             }
         }
@@ -47,13 +49,15 @@ namespace vallaTro.Tests
                 Assert.Null(site.Location);
                 site.Get("/admin/login.aspx");
                 Assert.Equal("/error.aspx?act=2", site.Location);
+                site.Get("/Admin/login.aspx");
+                Assert.Equal("/error.aspx?act=2", site.Location);
             }
         }
 
         [Fact]
         public void StopSqlRedirectsInjectionButNotWhitelistOrCleanRequests()
         {
-            using (Site.Config(Sys, "//StopSQL", "true", "//StopSQLWhiteUrl", "/special.aspx"))
+            using (Site.Config(Sys, "//StopSQL", "true", "//StopSQLWhiteUrl", "/special.aspx;/plugs/webcollect/index.aspx"))
             {
                 var site = new Site();
                 site.Get("/error.aspx?id=1%20union%20select%20name%20from%20x");
@@ -64,6 +68,8 @@ namespace vallaTro.Tests
                 Assert.Equal("/error.aspx?act=1", site.Location);
                 site.Get("/special.aspx?ID=1%20union%20select%20name%20from%20x");
                 Assert.Null(site.Location);
+                site.Get("/index.aspx?id=1%20union%20select%20name%20from%20x");
+                Assert.Equal("/error.aspx?act=1", site.Location);
                 site.Get("/inc/verificationcode.aspx?id=12");
                 Assert.Null(site.Location);
             }

@@ -109,6 +109,11 @@ namespace vallaTro.Tests
             Assert.Equal("1", Node(Call("metaWeblog.editPost", id, Post("Edited " + g, text, b), "<boolean>1</boolean>"), "//param/value").InnerText);
             Assert.Equal("Edited " + g, Site.Scalar("Select [Title] From [vallaTro_Content] Where [ID]=" + int.Parse(id)));
             Assert.Contains("[" + b + "] Edited " + g, Call("metaWeblog.getRecentPosts", "vallaTro", "<int>10</int>"));
+
+            int cId = Channel("WC" + g, 0, 1);
+            Site.Scalar("Update [vallaTro_Channel] Set [Cid] = " + (cId + 100000) + " Where [ID] = " + cId);
+            id = Node(Call("metaWeblog.newPost", "vallaTro", Post("Word " + g, text, "WC" + g), "<boolean>1</boolean>"), "//param/value").InnerText;
+            Assert.Equal(cId + 100000, Convert.ToInt32(Site.Scalar("Select [Cid] From [vallaTro_Content] Where [ID]=" + int.Parse(id))));
         }
 
         [Fact]

@@ -39,11 +39,11 @@ namespace vallaTro.Web
             {
                 bool isOk = true;
                 
-                // Range 2 exempts any path containing "/admin/" from the schedule. Any other range
-                // applies it to every path.
+                // Range 2 exempts any path containing "/admin/", in any letter case, from the
+                // schedule. Any other range applies it to every path.
                 if (config.TimingSwitchRange == 2)
                 {
-                    if (Request.Url.AbsolutePath.IndexOf("/admin/") >= 0)
+                    if (Request.Url.AbsolutePath.IndexOf("/admin/", StringComparison.OrdinalIgnoreCase) >= 0)
                     {
                         isOk = false;
                     }
@@ -71,12 +71,12 @@ namespace vallaTro.Web
             #region IP黑白名单
             bool ipOk = false;
             // An IPLockType of 0 turns the blocklist off. Here range 2 limits the check to
-            // "/admin/" paths, the opposite of the schedule range above.
+            // "/admin/" paths in any letter case, the opposite of the schedule range above.
             if (config.IPLockType != 0)
             {
                 if (config.IPLockRange == 2)
                 {
-                    if (Request.Url.AbsolutePath.IndexOf("/admin/") >= 0)
+                    if (Request.Url.AbsolutePath.IndexOf("/admin/", StringComparison.OrdinalIgnoreCase) >= 0)
                     {
                         ipOk = true;
                     }
@@ -98,10 +98,10 @@ namespace vallaTro.Web
             //**********
             if (bool.Parse(config.StopSQL))
             {
-                // The trailing ';' makes a path match only a whole whitelist entry ending at a
-                // separator. For example, "/a.aspx;" is not found in "/a.aspx2;".
-                string paths = Request.Url.AbsolutePath + ";";
-                if ((config.StopSQLWhiteUrl + ";").IndexOf(paths) < 0)
+                // The ';' on both sides makes a path match only a whole whitelist entry. For
+                // example, ";/a.aspx;" is found neither in ";/a.aspx2;" nor in ";/b/a.aspx;".
+                string paths = ";" + Request.Url.AbsolutePath + ";";
+                if ((";" + config.StopSQLWhiteUrl + ";").IndexOf(paths) < 0)
                 {
                     // Cookies, referrer, then body or query string are checked in turn. The first
                     // hit redirects to act=1.

@@ -7,7 +7,6 @@ namespace vallaTro.IDAL
     {
         int Add(Model_vallaTro_Content model);
         bool WordUpdate(Model_vallaTro_Content model);
-        int GetMaxID();
         Model_vallaTro_Content GetModel(int ID);
         DataSet GetList(int Top, string strWhere, string filedOrder);
         DataSet GetList(int Top, string fields, string strWhere, string filedOrder);

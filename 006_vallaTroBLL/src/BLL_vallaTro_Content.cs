@@ -21,11 +21,6 @@ namespace vallaTro.BLL
             return dal.WordUpdate(model);
         }
 
-        public int GetMaxID()
-        {
-            return dal.GetMaxID();
-        }
-
         public Model_vallaTro_Content GetModel(int ID)
         {
             return dal.GetModel(ID);

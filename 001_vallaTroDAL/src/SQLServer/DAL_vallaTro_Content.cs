@@ -27,11 +27,6 @@ namespace vallaTro.DAL.SQLServer
                 DbHelperSQL.MakeParam("@Contents", model.Contents), DbHelperSQL.MakeParam("@ID", model.ID)) > 0;
         }
 
-        public int GetMaxID()
-        {
-            return Convert.ToInt32(DbHelperSQL.GetSingle("Select Max([ID]) From [vallaTro_Content]"));
-        }
-
         public Model_vallaTro_Content GetModel(int ID)
         {
             return DataRowToModel(DbHelperSQL.GetRow("Select Top 1 * From [vallaTro_Content] Where [ID]=@ID", DbHelperSQL.MakeParam("@ID", ID)));

@@ -17,6 +17,14 @@ namespace vallaTro.Web.UI
         }
 
         /// <summary>
+        /// 操作后返回的页面: 来源页, 浏览器未发送来源时为本页列表
+        /// </summary>
+        public string ReJumpUrl
+        {
+            get { return Request.UrlReferrer != null ? Request.UrlReferrer.AbsoluteUri : Request.Path; }
+        }
+
+        /// <summary>
         /// 检查权限 未登录转到登录页 无权限则拒绝
         /// </summary>
         public void CheckUserPower(string byPowerCode)

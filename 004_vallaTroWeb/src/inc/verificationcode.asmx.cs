@@ -50,7 +50,10 @@ namespace vallaTro.Web.inc
                 int y1 = rand.Next(img.Width - 10, img.Width);//产生大于等于图片宽度减10小于图片宽度之间的随机数
                 int y2 = rand.Next(img.Height);
                 int y3 = rand.Next(img.Height);
-                g.DrawLine(new Pen(col[rand.Next(7)]), y, y2, y1, y3);//绘制噪音线
+                using (Pen pen = new Pen(col[rand.Next(7)]))
+                {
+                    g.DrawLine(pen, y, y2, y1, y3);//绘制噪音线
+                }
             }
             //绘制文字
             for (int i = 0; i < validate.Length; i++)
@@ -70,12 +73,15 @@ namespace vallaTro.Web.inc
                 g.DrawString(validate[i].ToString(), font, b, 1, 1, sf);//添加制定位置的字符                
                 g.RotateTransform(-angle);//将文字转过来
                 g.TranslateTransform(2, -dot.Y);//将光标移动到指定位置           
+                font.Dispose();
+                b.Dispose();
             }
             MemoryStream ms = new MemoryStream();
             img.Save(ms, ImageFormat.Gif);
             Response.ClearContent();
             Response.ContentType = "image/gif";
             Response.BinaryWrite(ms.ToArray());
+            sf.Dispose();
             g.Dispose();
             img.Dispose();
         }

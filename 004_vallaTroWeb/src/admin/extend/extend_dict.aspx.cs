@@ -104,6 +104,10 @@ namespace vallaTro.Web.admin.extend
                         {
                             ViewState["reJumpUrl"] = Request.UrlReferrer.AbsoluteUri;
                         }
+                        else
+                        {
+                            ViewState["reJumpUrl"] = Request.Url.AbsoluteUri;
+                        }
                         Fun_SetValue(vID);
                     }
                     return;
@@ -141,7 +145,7 @@ namespace vallaTro.Web.admin.extend
         protected void Button_Search_Click(object sender, EventArgs e)
         {
             //客户端的跳转方法
-            Response.Redirect(Request.Path + "?skeytype=" + sKeyType.SelectedValue + "&skey=" + sKey.Text);
+            Response.Redirect(Request.Path + "?skeytype=" + sKeyType.SelectedValue + "&skey=" + Server.UrlEncode(sKey.Text));
         }
         /// <summary>
         /// 显示数据
@@ -159,6 +163,11 @@ namespace vallaTro.Web.admin.extend
             {
                 txtDictName.ReadOnly = true;
                 model = bll.GetModel(byID);
+                if (model == null)
+                {
+                    Response.Write("ID Error");
+                    Response.End();
+                }
                 txtDictType.SelectedValue = model.DictType.ToString();
                 txtDictName.Text = model.DictName;
                 txtDisplay.Checked = (model.Display == 1 ? true : false);
@@ -239,7 +248,7 @@ namespace vallaTro.Web.admin.extend
         {
             if (bll.Delete(byID))
             {
-                Response.Redirect(Request.UrlReferrer.AbsoluteUri);
+                Response.Redirect(ReJumpUrl);
             }
         }
 

@@ -5,12 +5,12 @@
 <body>
 <form id="form_sys_templateedit" runat="server">
 <div id="navInfoID" runat="server"></div>
-<p>当前路径：<asp:Literal ID="txtNowUrl" runat="server" /> <asp:HyperLink ID="idMkDir" runat="server" Text="新建文件夹" /> <asp:HyperLink ID="idMkFile" runat="server" Text="新建文件" /></p>
+<p>当前路径：<asp:Literal ID="txtNowUrl" runat="server" Mode="Encode" /> <asp:HyperLink ID="idMkDir" runat="server" Text="新建文件夹" /> <asp:HyperLink ID="idMkFile" runat="server" Text="新建文件" /></p>
 <div id="mainID" runat="server">
 <table border="1">
 <tr><th>类型</th><th>名称</th><th>创建时间</th><th>修改时间</th><th>大小</th><th>操作</th></tr>
 <asp:Repeater ID="Repeater" runat="server"><ItemTemplate>
-<tr><td><%# Eval("EditType") %></td><td><%# Eval("EditName") %></td><td><%# Eval("EditCreateTime") %></td><td><%# Eval("EditModifyTime") %></td><td><%# Eval("EditFileSize") %></td><td><%# Eval("ManageUrl") %></td></tr>
+<tr><td><%# HttpUtility.HtmlEncode((string)Eval("EditType")) %></td><td><%# HttpUtility.HtmlEncode((string)Eval("EditName")) %></td><td><%# Eval("EditCreateTime") %></td><td><%# Eval("EditModifyTime") %></td><td><%# Eval("EditFileSize") %></td><td><%# Eval("ManageUrl") %></td></tr>
 </ItemTemplate></asp:Repeater>
 <tr id="iNoInfo" runat="server"><td colspan="6">该文件夹为空</td></tr>
 </table>

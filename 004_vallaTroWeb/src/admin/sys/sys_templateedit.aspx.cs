@@ -2,6 +2,7 @@ using System;
 using System.Text;
 using System.Data;
 using System.IO;
+using System.Web;
 using vallaTro.Model;
 using vallaTro.BLL;
 using vallaTro.Command;
@@ -85,6 +86,10 @@ namespace vallaTro.Web.admin.sys
                         {
                             ViewState["reJumpUrl"] = Request.UrlReferrer.AbsoluteUri;
                         }
+                        else
+                        {
+                            ViewState["reJumpUrl"] = Request.Url.AbsoluteUri;
+                        }
                         Fun_SetFileInfo();
                     }
                     idMkDir.Visible = false;
@@ -104,8 +109,8 @@ namespace vallaTro.Web.admin.sys
                     Fun_EditList();
                     break;
             }
-            idMkDir.NavigateUrl = "javascript:js_tlEdit('mkdir','" + vBaseUrl + "','');";
-            idMkFile.NavigateUrl = "javascript:js_tlEdit('mkfile','" + vBaseUrl + "','');";
+            idMkDir.NavigateUrl = "javascript:js_tlEdit('mkdir','" + Fun_JsText(vBaseUrl) + "','');";
+            idMkFile.NavigateUrl = "javascript:js_tlEdit('mkfile','" + Fun_JsText(vBaseUrl) + "','');";
 
             navInfoID.InnerText = vNavInfo + "模板编辑";
             txtNowUrl.Text = vBaseUrl;
@@ -124,6 +129,7 @@ namespace vallaTro.Web.admin.sys
             vTableInfo.Columns.Add("ManageUrl", Type.GetType("System.String"));
 
             DirectoryInfo vTempDir = new DirectoryInfo(Server.MapPath(vBaseUrl));
+            string vJsBaseUrl = HttpUtility.HtmlAttributeEncode(Fun_JsText(vBaseUrl));
             //获取子文件夹信息
             DirectoryInfo[] vTempSubDirs = vTempDir.GetDirectories();
             foreach (DirectoryInfo tmpDir in vTempSubDirs)
@@ -132,10 +138,10 @@ namespace vallaTro.Web.admin.sys
                 string vEditType = "文件夹";
                 string vEditName = tmpDir.Name;
                 DateTime vEditCreateTime = tmpDir.CreationTime;
-                DateTime vEditModifyTime = tmpDir.LastAccessTime;
+                DateTime vEditModifyTime = tmpDir.LastWriteTime;
                 string vEditFileSize = "-";
-                string vManageUrl = "<a href=\"?act=dir&baseurl=" + vBaseUrl + "/" + vEditName + "\">进入</a>";
-                vManageUrl += "&nbsp;&nbsp;<a href=\"javascript:js_tlEdit('redir', '" + vBaseUrl + "','" + vEditName + "');\">更名</a>";
+                string vManageUrl = "<a href=\"?act=dir&baseurl=" + HttpUtility.UrlEncode(vBaseUrl + "/" + vEditName) + "\">进入</a>";
+                vManageUrl += "&nbsp;&nbsp;<a href=\"javascript:js_tlEdit('redir', '" + vJsBaseUrl + "','" + HttpUtility.HtmlAttributeEncode(Fun_JsText(vEditName)) + "');\">更名</a>";
 
                 //添加列表
                 vTableInfo.Rows.Add(vEditType, vEditName, vEditCreateTime, vEditModifyTime, vEditFileSize, vManageUrl);
@@ -148,20 +154,20 @@ namespace vallaTro.Web.admin.sys
                 string vEditType = Path.GetExtension(tmpFile.Name).Replace(".", "").ToUpper();
                 string vEditName = tmpFile.Name;
                 DateTime vEditCreateTime = tmpFile.CreationTime;
-                DateTime vEditModifyTime = tmpFile.LastAccessTime;
+                DateTime vEditModifyTime = tmpFile.LastWriteTime;
                 string vEditFileSize = tmpFile.Length.ToString();
                 string vManageUrl = "";
                 if (vEditType == "TXT" || vEditType == "HTM" || vEditType == "HTML" || vEditType == "JS" || vEditType == "CSS")
                 {
-                    vManageUrl = "<a href =\"?act=edit&baseurl=" + vBaseUrl + "/" + vEditName + "\">编辑</a>";
+                    vManageUrl = "<a href =\"?act=edit&baseurl=" + HttpUtility.UrlEncode(vBaseUrl + "/" + vEditName) + "\">编辑</a>";
                 }
                 else
                 {
-                    vManageUrl = "<a href=\"javascript:if(confirm('对非“txt、html、css、js”类型的文件进行编辑，可能会引起文件损坏！\\n您确定要编辑该文件吗?')){goJump('?act=edit&baseurl=" + vBaseUrl + "/" + vEditName + "');}\">编辑</a>";
+                    vManageUrl = "<a href=\"javascript:if(confirm('对非“txt、html、css、js”类型的文件进行编辑，可能会引起文件损坏！\\n您确定要编辑该文件吗?')){goJump('?act=edit&baseurl=" + Fun_JsText(HttpUtility.UrlEncode(vBaseUrl + "/" + vEditName)) + "');}\">编辑</a>";
                 }
-                vManageUrl += "&nbsp;&nbsp;<a href=\"javascript:js_tlEdit('refile', '" + vBaseUrl + "','" + vEditName + "');\">更名</a>"
+                vManageUrl += "&nbsp;&nbsp;<a href=\"javascript:js_tlEdit('refile', '" + vJsBaseUrl + "','" + HttpUtility.HtmlAttributeEncode(Fun_JsText(vEditName)) + "');\">更名</a>"
                     + "&nbsp;&nbsp;<a href=\"javascript:if(confirm('您确定要删除该文件吗?')){goJump('?act=delfile&baseurl="
-                    + vBaseUrl + "&delfilename=" + vEditName + "');}\">删除</a>";
+                    + Fun_JsText(HttpUtility.UrlEncode(vBaseUrl)) + "&delfilename=" + Fun_JsText(HttpUtility.UrlEncode(vEditName)) + "');}\">删除</a>";
 
                 //添加列表
                 vTableInfo.Rows.Add(vEditType, vEditName, vEditCreateTime, vEditModifyTime, vEditFileSize, vManageUrl);
@@ -186,6 +192,7 @@ namespace vallaTro.Web.admin.sys
             catch (Exception ex)
             {
                 vTempFilecontents = "文件读取失败！" + ex.Message;
+                Button_Submit.Visible = false;
             }
 
             switch (Path.GetExtension(vTempFilePath).ToLower())
@@ -224,6 +231,14 @@ namespace vallaTro.Web.admin.sys
         #endregion
 
         #region DirEdit
+        /// <summary>
+        /// javascript:链接中的字符串参数: 脚本转义, 并保留链接解码后的%
+        /// </summary>
+        private string Fun_JsText(string tmpText)
+        {
+            return HttpUtility.JavaScriptStringEncode(tmpText).Replace("%", "%25");
+        }
+
         private string Fun_MapTemplatePath(string tmpName)
         {
             string vRootPath = Path.GetFullPath(Server.MapPath("/template")).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
@@ -242,11 +257,11 @@ namespace vallaTro.Web.admin.sys
             if (!Directory.Exists(vTempFilePath))
             {
                 Directory.CreateDirectory(vTempFilePath);
-                Response.Redirect(Request.UrlReferrer.AbsoluteUri);
+                Response.Redirect(ReJumpUrl);
             }
             else
             {
-                MessageBox.ShowAndRedirect(this, "待新建的文件夹“" + tmpMkDirName + "”已经存在！", Request.UrlReferrer.AbsoluteUri);
+                MessageBox.ShowAndRedirect(this, "待新建的文件夹“" + tmpMkDirName + "”已经存在！", ReJumpUrl);
             }
         }
 
@@ -258,16 +273,16 @@ namespace vallaTro.Web.admin.sys
                 if (!File.Exists(vTempFilePath))
                 {
                     File.Create(vTempFilePath).Close();
-                    Response.Redirect(Request.UrlReferrer.AbsoluteUri);
+                    Response.Redirect(ReJumpUrl);
                 }
                 else
                 {
-                    MessageBox.ShowAndRedirect(this, "待新建的文件“" + tmpMkFileName + "”已经存在！", Request.UrlReferrer.AbsoluteUri);
+                    MessageBox.ShowAndRedirect(this, "待新建的文件“" + tmpMkFileName + "”已经存在！", ReJumpUrl);
                 }
             }
             else
             {
-                MessageBox.ShowAndRedirect(this, "请输入文件扩展（后缀）名！", Request.UrlReferrer.AbsoluteUri);
+                MessageBox.ShowAndRedirect(this, "请输入文件扩展（后缀）名！", ReJumpUrl);
             }
         }
 
@@ -278,11 +293,11 @@ namespace vallaTro.Web.admin.sys
             if (!Directory.Exists(vTempReFilePath))
             {
                 Directory.Move(vTempOldFilePath, vTempReFilePath);
-                Response.Redirect(Request.UrlReferrer.AbsoluteUri);
+                Response.Redirect(ReJumpUrl);
             }
             else
             {
-                MessageBox.ShowAndRedirect(this, "待命名的文件夹“" + tmpReDirName + "”已经存在！", Request.UrlReferrer.AbsoluteUri);
+                MessageBox.ShowAndRedirect(this, "待命名的文件夹“" + tmpReDirName + "”已经存在！", ReJumpUrl);
             }
         }
 
@@ -295,16 +310,16 @@ namespace vallaTro.Web.admin.sys
                 if (!File.Exists(vTempReFilePath))
                 {
                     File.Move(vTempOldFilePath, vTempReFilePath);
-                    Response.Redirect(Request.UrlReferrer.AbsoluteUri);
+                    Response.Redirect(ReJumpUrl);
                 }
                 else
                 {
-                    MessageBox.ShowAndRedirect(this, "待更名的文件“" + tmpReFileName + "”已经存在！", Request.UrlReferrer.AbsoluteUri);
+                    MessageBox.ShowAndRedirect(this, "待更名的文件“" + tmpReFileName + "”已经存在！", ReJumpUrl);
                 }
             }
             else
             {
-                MessageBox.ShowAndRedirect(this, "请输入文件扩展（后缀）名！", Request.UrlReferrer.AbsoluteUri);
+                MessageBox.ShowAndRedirect(this, "请输入文件扩展（后缀）名！", ReJumpUrl);
             }
         }
 
@@ -314,11 +329,11 @@ namespace vallaTro.Web.admin.sys
             try
             {
                 File.Delete(vTempFilePath);
-                Response.Redirect(Request.UrlReferrer.AbsoluteUri);
+                Response.Redirect(ReJumpUrl);
             }
             catch (Exception ex)
             {
-                MessageBox.ShowAndRedirect(this, "文件删除失败！" + @"\n" + ex.Message, Request.UrlReferrer.AbsoluteUri);
+                MessageBox.ShowAndRedirect(this, "文件删除失败！" + @"\n" + ex.Message, ReJumpUrl);
             }
         }
         #endregion

@@ -206,6 +206,11 @@ namespace vallaTro.Web.admin.weixin
             else
             {
                 model = bll.GetModel(byID);
+                if (model == null)
+                {
+                    Response.Write("ID Error");
+                    Response.End();
+                }
                 // The dropdown must already be bound here, since setting Text selects an existing
                 // item by value.
                 txtFatherID.Text = model.FatherID.ToString();
@@ -455,12 +460,17 @@ namespace vallaTro.Web.admin.weixin
         protected void Fun_Delete(Int32 byID)
         {
             model = bll.GetModel(byID);
+            if (model == null)
+            {
+                MessageBox.ShowAndRedirect(this, "你所需要删除的记录 [" + byID + "] 不存在!", Request.Path);
+                return;
+            }
             // ChildIDs begins with the node's own ID, so this removes the node together with its
             // whole subtree.
             bll.DeleteList(model.ChildIDs);
             Fun_ReloadChildID();
             // Returns to the page that issued the delete link.
-            Response.Redirect(Request.UrlReferrer.AbsoluteUri);
+            Response.Redirect(ReJumpUrl);
         }
         #endregion
 

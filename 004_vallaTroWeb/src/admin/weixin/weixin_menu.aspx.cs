@@ -211,6 +211,11 @@ namespace vallaTro.Web.admin.weixin
             else
             {
                 model = bll.GetModel(byID);
+                if (model == null)
+                {
+                    Response.Write("ID Error");
+                    Response.End();
+                }
                 this.txtFatherID.Text = model.FatherID.ToString();
                 this.txtChildID.Value = model.ChildID;
                 this.txtDeepPath.Value = model.DeepPath.ToString();
@@ -428,12 +433,17 @@ namespace vallaTro.Web.admin.weixin
         protected void Fun_Delete(int byID)
         {
             model = bll.GetModel(byID);
+            if (model == null)
+            {
+                MessageBox.ShowAndRedirect(this, "你所需要删除的记录 [" + byID + "] 不存在!", Request.Path);
+                return;
+            }
             // ChildIDs includes the row's own ID, so this removes the entry together with all its
             // descendants.
             bll.DeleteList(model.ChildIDs);
             Fun_ReloadChildID();
             // Returns to the page the delete link was clicked on.
-            Response.Redirect(Request.UrlReferrer.AbsoluteUri);
+            Response.Redirect(ReJumpUrl);
         }
         #endregion
 

@@ -139,6 +139,10 @@ namespace vallaTro.Web.admin.weixin
                         {
                             this.ViewState["reJumpUrl"] = Request.UrlReferrer.AbsoluteUri;
                         }
+                        else
+                        {
+                            this.ViewState["reJumpUrl"] = Request.Url.AbsoluteUri;
+                        }
                         Fun_SetValue(vID);
                     }
                     break;
@@ -223,7 +227,7 @@ namespace vallaTro.Web.admin.weixin
         }
         protected void Button_Search_Click(object sender, EventArgs e)
         {
-            Response.Redirect(Request.Path + "?skeytype=" + sKeyType.SelectedValue + "&skey=" + sKey.Text);
+            Response.Redirect(Request.Path + "?skeytype=" + sKeyType.SelectedValue + "&skey=" + Server.UrlEncode(sKey.Text));
         }
         #endregion
 
@@ -233,6 +237,11 @@ namespace vallaTro.Web.admin.weixin
             if (byID != 0)
             {
                 model = bll.GetModel(byID);
+                if (model == null)
+                {
+                    Response.Write("ID Error");
+                    Response.End();
+                }
                 txtPushMsgIDListNum.Text = model.PushMsgIDList.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Length.ToString();
                 txtPushMsgIDList.Text = model.PushMsgIDList;
                 txtPushMsgState_Show.Text = Fun_GetPushMsgState(model.PushMsgState.Value);
@@ -260,7 +269,7 @@ namespace vallaTro.Web.admin.weixin
                     }
                     else
                     {
-                        string ActButton = "<a href=\"/content.aspx?id=" + model_vallatro_content.ID + "\" target=\"_blank\">查阅<a>";
+                        string ActButton = "<a href=\"/content.aspx?id=" + model_vallatro_content.ID + "\" target=\"_blank\">查阅</a>";
                         ActButton = ActButton + "&nbsp;&nbsp;<a href=\"javascript:if(confirm('您确定要删除这条文章吗?')){js_WeiXinConDel(" + model_vallatro_content.ID + ");}\">删除</a>";
                         dt.Rows.Add(model_vallatro_content.ID, Fun_ChannleInfo(model_vallatro_content.Cid), model_vallatro_content.Title, model_vallatro_content.Modifytime, ActButton);
                     }
@@ -332,7 +341,7 @@ namespace vallaTro.Web.admin.weixin
             // 执行数据库删除
             if (bll.Delete(byID))
             {
-                Response.Redirect(Request.UrlReferrer.AbsoluteUri);
+                Response.Redirect(ReJumpUrl);
             }
         }
         #endregion

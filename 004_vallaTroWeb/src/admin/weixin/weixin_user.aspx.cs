@@ -139,7 +139,7 @@ namespace vallaTro.Web.admin.weixin
 
         protected void Button_Search_Click(object sender, System.EventArgs e)
         {
-            Response.Redirect(Request.Path + "?skeytype=" + sKeyType.SelectedValue + "&skey=" + sKey.Text);
+            Response.Redirect(Request.Path + "?skeytype=" + sKeyType.SelectedValue + "&skey=" + Server.UrlEncode(sKey.Text));
         }
 
         /// <summary>
@@ -161,6 +161,11 @@ namespace vallaTro.Web.admin.weixin
                 Response.End();
             }
             model = bll.GetModel(byID);
+            if (model == null)
+            {
+                Response.Write("ID Error");
+                Response.End();
+            }
 
             //赋值
             this.txtUserGuid.Text = model.UserGuid.ToString();
@@ -191,7 +196,7 @@ namespace vallaTro.Web.admin.weixin
         {
             if (bll.DeleteBinding(byID) > 0)
             {
-                Response.Redirect(Request.UrlReferrer.AbsoluteUri);
+                Response.Redirect(ReJumpUrl);
             }
         }
         #endregion

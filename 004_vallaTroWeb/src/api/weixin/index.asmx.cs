@@ -65,9 +65,12 @@ namespace vallaTro.Web.api.weixin
 
 
                 int recordCount = wf.weixinConfig.WeiXinRecordCount;
-                api.wexin.CommonService.CustomMessageHandler messageHandler = new api.wexin.CommonService.CustomMessageHandler(Request.InputStream, postModel, recordCount);
+                api.wexin.CommonService.CustomMessageHandler messageHandler = null;
                 try
                 {
+                    // Built inside the try, so a body that can't be parsed is logged and answered
+                    // with an empty body like any other failure.
+                    messageHandler = new api.wexin.CommonService.CustomMessageHandler(Request.InputStream, postModel, recordCount);
 
                     if (wf.weixinConfig.WeiXinDebug)
                     {
@@ -99,9 +102,9 @@ namespace vallaTro.Web.api.weixin
                                 tw.WriteLine(ex.InnerException.Message);
                             }
 
-                            // The failure may happen before a response was built, so this can be
-                            // null.
-                            if (messageHandler.ResponseDocument != null)
+                            // The failure may happen before the handler or a response was built, so
+                            // either can be null.
+                            if (messageHandler != null && messageHandler.ResponseDocument != null)
                             {
                                 tw.WriteLine(messageHandler.ResponseDocument.ToString());
                             }

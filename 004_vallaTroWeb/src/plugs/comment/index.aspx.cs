@@ -172,6 +172,12 @@ namespace vallaTro.Web.plugs.comment
                     string vpostComSecuritycode;
 
                     vUserId = Command_Validate.IsNumber(Request.Form["sUserID"]) ? int.Parse(Request.Form["sUserID"]) : 0;
+                    //评论者编号须为当前登录用户, 否则记为游客
+                    Model_vallaTro_User vLoginUser = new BLL_vallaTro_User().GetModel(Command_Session.Get("vallaTro_AdminName") ?? "");
+                    if (vLoginUser == null || vLoginUser.ID != vUserId)
+                    {
+                        vUserId = 0;
+                    }
                     vCid = Command_Validate.IsNumber(Request.Form["sCid"]) ? int.Parse(Request.Form["sCid"]) : 0;
                     vSid = Command_Validate.IsNumber(Request.Form["sSid"]) ? int.Parse(Request.Form["sSid"]) : 0;
                     vTid = Command_Validate.IsNumber(Request.Form["sTid"]) ? int.Parse(Request.Form["sTid"]) : 0;

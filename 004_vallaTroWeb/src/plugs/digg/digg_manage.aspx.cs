@@ -112,7 +112,7 @@ namespace vallaTro.Web.plugs.digg
         #region 搜索,导出
         protected void Button_Search_Click(object sender, EventArgs e)
         {
-            Response.Redirect(Request.Path + "?skeytype=" + sKeyType.SelectedValue + "&skey=" + sKey.Text);
+            Response.Redirect(Request.Path + "?skeytype=" + sKeyType.SelectedValue + "&skey=" + Server.UrlEncode(sKey.Text));
         }
         protected void Button_Export_Click(object sender, EventArgs e)
         {
@@ -135,11 +135,16 @@ namespace vallaTro.Web.plugs.digg
         protected void Fun_Delete(int byID)
         {
             model = bll.GetModel(byID);
+            if (model == null)
+            {
+                MessageBox.ShowAndRedirect(this, "你所需要删除的记录 [" + byID + "] 不存在!", Request.Path);
+                return;
+            }
             _BLL_vallaTro_DBExecute DBExecute = new _BLL_vallaTro_DBExecute();
             DBExecute.ExecuteSql("Update [vallaTro_Content] Set [DiggNumber] = [DiggNumber] - " + model.DiggPoint + " Where [ID] = " + model.Tid);
             if (bll.Delete(byID))
             {
-                Response.Redirect(Request.UrlReferrer.AbsoluteUri);
+                Response.Redirect(ReJumpUrl);
             }
         }
         #endregion

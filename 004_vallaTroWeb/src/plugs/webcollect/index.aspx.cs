@@ -170,8 +170,7 @@ namespace vallaTro.Web.plugs.webcollect
                 model.OrderNum = 0;
                 model.Contents = vContents;
                 model.FieldsInfo = "";
-				bll.Add(model);
-                int vNewsID = bll.GetMaxID();
+                int vNewsID = bll.Add(model);
                 BLL_vallaTro_Upload.UpdateUploadFile(vContents, siteConfig.UpFileType, 1, vNewsID, vCid);
 
                 Response.Write("[ok]");
@@ -269,7 +268,7 @@ namespace vallaTro.Web.plugs.webcollect
                 Directory.CreateDirectory(Server.MapPath(dir));
             }
             string fileName;
-            Random vRndNum = new Random(DateTime.Now.Millisecond);
+            Random vRndNum = new Random(Guid.NewGuid().GetHashCode());
             fileName = "r" + DateTime.Now.ToString("yyyyMMddhhmmss") + vRndNum.Next(10000) + "." + extension;
             return dir+fileName;
         }

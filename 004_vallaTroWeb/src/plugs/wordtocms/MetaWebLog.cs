@@ -133,8 +133,7 @@ namespace vallaTro.Web.plugs.wordtocms
             model_content.OrderNum = 0;
             model_content.Contents = vContent;
             model_content.FieldsInfo = "";
-            bll_content.Add(model_content);
-            int vNewsID = bll_content.GetMaxID();
+            int vNewsID = bll_content.Add(model_content);
             bll_upload.UpdateUploadFile(vContent, siteConfig.UpFileType, 1, vNewsID, cid);
             return vNewsID.ToString();
         }
@@ -240,7 +239,7 @@ namespace vallaTro.Web.plugs.wordtocms
             }
             CmsPostContent contentInfo = new CmsPostContent();
             List<CmsPostContent> contentList = new List<CmsPostContent>();
-            DataTable resultTable = bll_content.GetList(50, "[Display]=1", "[OrderNum] Desc,[ID] Desc").Tables[0];
+            DataTable resultTable = bll_content.GetList(byNumberOfPosts, "[Display]=1", "[OrderNum] Desc,[ID] Desc").Tables[0];
             if (resultTable != null)
             {
                 for (int i = 0; i < resultTable.Rows.Count; i++)
@@ -382,7 +381,7 @@ namespace vallaTro.Web.plugs.wordtocms
             DataTable dt = bll_column.GetList("[Name]='" + byChannelName.Replace("'", "''") + "'").Tables[0];
             if (dt != null && dt.Rows.Count > 0)
             {
-                vChannelID = (int)dt.Rows[0]["ID"];
+                vChannelID = (int)dt.Rows[0]["CID"];
             }
             return vChannelID;
         }

@@ -62,7 +62,7 @@ namespace vallaTro.Web.plugs.wordtocms
             }
             sFileRoot = uploadRootFolder + "/" + fileFloder + "/";
             string sFilePath;
-            Random r = new Random(DateTime.Now.Millisecond);
+            Random r = new Random(Guid.NewGuid().GetHashCode());
             // "hh" is a 12-hour clock, so only the 0-9999 suffix separates names; an existing file
             // with the same name is overwritten.
             fileNewName = DateTime.Now.ToString("yyyyMMddhhmmss") + r.Next(10000) + "." + fileExt;
