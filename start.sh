@@ -5,7 +5,7 @@
 # ./start.sh stop   stop what a start left running
 set -e
 ROOT=$(cd "$(dirname "$0")" && pwd)
-WEB=$ROOT/004_vallaTroWeb/src
+WEB=$ROOT/vallaTro.Web/src
 RUN=$ROOT/run
 PORT=${PORT:-18080}
 WXPORT=$((PORT + 1))

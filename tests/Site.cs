@@ -19,7 +19,7 @@ namespace vallaTro.Tests
     public partial class Site
     {
         public static readonly string Url = "http://127.0.0.1:" + (Environment.GetEnvironmentVariable("PORT") ?? "18080");
-        public static readonly string Web = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../004_vallaTroWeb/src"));
+        public static readonly string Web = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../vallaTro.Web/src"));
         public CookieContainer Cookies = new CookieContainer();
         public HttpStatusCode Status;
         public string Location, ContentType;
