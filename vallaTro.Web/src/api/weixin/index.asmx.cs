@@ -65,12 +65,12 @@ namespace vallaTro.Web.api.weixin
 
 
                 int recordCount = wf.weixinConfig.WeiXinRecordCount;
-                api.wexin.CommonService.CustomMessageHandler messageHandler = null;
+                api.weixin.CommonService.CustomMessageHandler messageHandler = null;
                 try
                 {
                     // Built inside the try, so a body that can't be parsed is logged and answered
                     // with an empty body like any other failure.
-                    messageHandler = new api.wexin.CommonService.CustomMessageHandler(Request.InputStream, postModel, recordCount);
+                    messageHandler = new api.weixin.CommonService.CustomMessageHandler(Request.InputStream, postModel, recordCount);
 
                     if (wf.weixinConfig.WeiXinDebug)
                     {

@@ -10,7 +10,7 @@ using vallaTro.Command;
 using vallaTro.Model;
 using vallaTro.Web.api.weixin;
 
-namespace vallaTro.Web.api.wexin.CommonService
+namespace vallaTro.Web.api.weixin.CommonService
 {
     /// <summary>
     /// Per-user conversation context; DialFatherID carries the current menu level from one message

@@ -19,7 +19,7 @@ using vallaTro.Command;
 using vallaTro.BLL;
 using vallaTro.Model;
 
-namespace vallaTro.Web.api.wexin.CommonService
+namespace vallaTro.Web.api.weixin.CommonService
 {
     /// <summary>
     /// 自定义MessageHandler
