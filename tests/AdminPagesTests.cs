@@ -8,7 +8,7 @@ using Xunit;
 
 namespace vallaTro.Tests
 {
-    /// <summary>Jobs 16-18, 23-25: sign-in, dictionary, template editor, WeChat and plug-in settings, vote records.</summary>
+    /// <summary>Sign-in, dictionary, template editor, WeChat and plug-in settings, vote records.</summary>
     public class AdminPagesTests
     {
         /// <summary>The form's fields as a browser posts them (text boxes, text areas, selected options), changed by the given ones.</summary>

@@ -8,10 +8,10 @@ using Xunit;
 
 namespace vallaTro.Tests
 {
-    /// <summary>Jobs 4-10: the topic page, comments, votes, web collect.</summary>
+    /// <summary>The topic page, comments, votes, web collect.</summary>
     public class PublicPlugsTests
     {
-        const string Com = "/plugs/comment/index.aspx", ComSet = "plugs/comment/setting.xml", DiggSet = "plugs/digg/setting.xml", Wc = "/plugs/webcollect/index.aspx";
+        const string CommentPage = "/plugs/comment/index.aspx", ComSet = "plugs/comment/setting.xml", DiggSet = "plugs/digg/setting.xml", WebCollectPage = "/plugs/webcollect/index.aspx";
         readonly string g = Guid.NewGuid().ToString("N").Substring(0, 12);
 
         static int Topic(string name, string template = "/template/default/special.html", int display = 1, string url = "")
@@ -112,7 +112,7 @@ namespace vallaTro.Tests
         {
             int tid = Article(0, "CL" + g);
             Comment(tid, "shown" + g); Comment(tid, "hidden" + g, 0); Comment(0, "other" + g);
-            string html = new Site().Get(Com + "?tid=" + tid);
+            string html = new Site().Get(CommentPage + "?tid=" + tid);
             Assert.Contains("shown" + g, html);
             Assert.DoesNotContain("hidden" + g, html);
             Assert.DoesNotContain("other" + g, html);
@@ -125,9 +125,9 @@ namespace vallaTro.Tests
             int tid = Article(0, "CC" + g);
             Comment(tid, "r", 1, Comment(tid, "c"));
             var form = Form("Mode", "t", "Tid", tid.ToString());
-            Assert.Equal("document.write(1)", new Site().Post(Com + "?Act=commentcount", form));
+            Assert.Equal("document.write(1)", new Site().Post(CommentPage + "?Act=commentcount", form));
             using (Site.Config(ComSet, "//key[@name='countmode']/@value", "1"))
-                Assert.Equal("document.write(2)", new Site().Post(Com + "?Act=commentcount", form));
+                Assert.Equal("document.write(2)", new Site().Post(CommentPage + "?Act=commentcount", form));
         }
 
         [Fact]
@@ -136,14 +136,14 @@ namespace vallaTro.Tests
             int tid = Article(0, "CP" + g);
             string admin = Site.Scalar("Select [ID] From [vallaTro_User] Where [UserName] = 'admin'").ToString();
             var site = new Site();
-            site.Get(Com + "?tid=" + tid);
-            Assert.Equal("E100", site.Post(Com + "?Act=commentsubmit", Form("sTid", tid.ToString(), "sUserID", admin, "sCommentNickname", "nick", "sCommentContents", "hello" + g), Com + "?tid=" + tid));
+            site.Get(CommentPage + "?tid=" + tid);
+            Assert.Equal("E100", site.Post(CommentPage + "?Act=commentsubmit", Form("sTid", tid.ToString(), "sUserID", admin, "sCommentNickname", "nick", "sCommentContents", "hello" + g), CommentPage + "?tid=" + tid));
             var row = Site.Query("Select * From [vallaTro_Plugs_Comment] Where [Tid] = " + tid).Rows[0];
             Assert.Equal("hello" + g, row["CommentContents"]);
             Assert.Equal("127.0.0.1", row["CommentIP"]);
             Assert.Equal(1, row["Display"]);
             Assert.Equal(0, row["UserID"]);
-            Assert.Equal("E100", Site.Admin().Post(Com + "?Act=commentsubmit", Form("sTid", tid.ToString(), "sUserID", admin, "sCommentContents", "mine" + g), Com + "?tid=" + tid));
+            Assert.Equal("E100", Site.Admin().Post(CommentPage + "?Act=commentsubmit", Form("sTid", tid.ToString(), "sUserID", admin, "sCommentContents", "mine" + g), CommentPage + "?tid=" + tid));
             Assert.Equal(admin, Site.Scalar("Select [UserID] From [vallaTro_Plugs_Comment] Where [CommentContents] = 'mine" + g + "'").ToString());
         }
 
@@ -152,7 +152,7 @@ namespace vallaTro.Tests
         {
             int tid = Article(0, "CE" + g), closed = Article(0, "CX" + g, 1, 0);
             var site = new Site();
-            Func<object, string, string, string> post = (t, text, code) => site.Post(Com + "?Act=commentsubmit", Form("sTid", t.ToString(), "sCommentContents", text, "sCommentSecuritycode", code));
+            Func<object, string, string, string> post = (t, text, code) => site.Post(CommentPage + "?Act=commentsubmit", Form("sTid", t.ToString(), "sCommentContents", text, "sCommentSecuritycode", code));
             Assert.Equal("E001", post(tid, "", ""));
             Assert.Equal("E004", post(99999999, "x", ""));
             Assert.Equal("E005", post(closed, "x", ""));
@@ -162,7 +162,7 @@ namespace vallaTro.Tests
                 Assert.Equal("E002", post(tid, "x", ""));
                 Assert.Equal("E003", post(tid, "x", "zzzz"));
             }
-            Assert.Contains("请勿外部提交!", site.Post(Com + "?Act=commentsubmit", Form("sTid", tid.ToString(), "sCommentContents", "x"), null));
+            Assert.Contains("请勿外部提交!", site.Post(CommentPage + "?Act=commentsubmit", Form("sTid", tid.ToString(), "sCommentContents", "x"), null));
             using (Site.Config(ComSet, "//key[@name='auditdisplay']/@value", "1"))
                 Assert.Equal("E101", post(tid, "audit" + g, ""));
             Assert.Equal(0, Site.Scalar("Select [Display] From [vallaTro_Plugs_Comment] Where [Tid] = " + tid));
@@ -174,7 +174,7 @@ namespace vallaTro.Tests
         {
             int cid = Comment(Article(0, "CD" + g), "d");
             var site = new Site();
-            string url = Com + "?Act=commentdigg&sDiggCommentid=" + cid + "&sDiggMode=";
+            string url = CommentPage + "?Act=commentdigg&sDiggCommentid=" + cid + "&sDiggMode=";
             Assert.Equal("1", site.Get(url + "1"));
             Assert.Equal("E000", site.Get(url + "1"));
             Assert.Equal("1", new Site().Get(url + "0"));
@@ -206,22 +206,22 @@ namespace vallaTro.Tests
         {
             string png = "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNk+M9QDwADhgGAWjR9awAAAABJRU5ErkJggg==";
             var site = new Site();
-            Assert.Equal("[ok]", site.Post(Wc, Form("Title", "W" + g, "UserName", "admin", "UserPass", "admin888", "Contents", "<p><img src=\"data:image/png;base64," + png + "\" /></p>")));
+            Assert.Equal("[ok]", site.Post(WebCollectPage, Form("Title", "W" + g, "UserName", "admin", "UserPass", "admin888", "Contents", "<p><img src=\"data:image/png;base64," + png + "\" /></p>")));
             var row = Site.Query("Select [ID], [Contents] From [vallaTro_Content] Where [Title] = 'W" + g + "'").Rows[0];
             string path = Regex.Match((string)row[1], "src=\"(/upload/[^\"]+\\.png)\"").Groups[1].Value;
             Assert.Equal(Convert.FromBase64String(png), File.ReadAllBytes(Site.Web + path));
             File.Delete(Site.Web + path);
             Assert.Equal(row[0], Site.Scalar("Select [Aid] From [vallaTro_Upload] Where [Dir] = '" + path + "'"));
-            Assert.Equal("1", site.Post(Wc, Form("Act", "checktitle", "Title", "W" + g)));
-            Assert.Equal("0", site.Post(Wc, Form("Act", "checktitle", "Title", "N" + g)));
+            Assert.Equal("1", site.Post(WebCollectPage, Form("Act", "checktitle", "Title", "W" + g)));
+            Assert.Equal("0", site.Post(WebCollectPage, Form("Act", "checktitle", "Title", "N" + g)));
         }
 
         [Fact]
         public void WebCollectRefusesWrongPasswordAndEmptyTitle()
         {
             var site = new Site();
-            Assert.Equal("[err]授权验证失败(用户名或密码错误)![/err]", site.Post(Wc, Form("Title", "W" + g, "UserName", "admin", "UserPass", "bad", "Contents", "x")));
-            Assert.Equal("[err]文章标题不可为空![/err]", site.Post(Wc, Form("Title", "", "UserName", "admin", "UserPass", "admin888", "Contents", "x")));
+            Assert.Equal("[err]授权验证失败(用户名或密码错误)![/err]", site.Post(WebCollectPage, Form("Title", "W" + g, "UserName", "admin", "UserPass", "bad", "Contents", "x")));
+            Assert.Equal("[err]文章标题不可为空![/err]", site.Post(WebCollectPage, Form("Title", "", "UserName", "admin", "UserPass", "admin888", "Contents", "x")));
         }
     }
 }

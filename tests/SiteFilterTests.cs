@@ -3,7 +3,7 @@ using Xunit;
 
 namespace vallaTro.Tests
 {
-    /// <summary>Jobs 1-3: the request filter, the error page, the captcha.</summary>
+    /// <summary>The request filter, the error page, the captcha.</summary>
     public class SiteFilterTests
     {
         const string Sys = "config/sys.config";

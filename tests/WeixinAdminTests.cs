@@ -11,7 +11,7 @@ using Xunit;
 
 namespace vallaTro.Tests
 {
-    /// <summary>Jobs 19-22: the WeChat admin pages (dial, menu, push messages, followers), signed in as the admin.</summary>
+    /// <summary>The WeChat admin pages (dial, menu, push messages, followers), signed in as the admin.</summary>
     public class WeixinAdminTests
     {
         const string DialPage = "/admin/weixin/weixin_dial.aspx", MenuPage = "/admin/weixin/weixin_menu.aspx",

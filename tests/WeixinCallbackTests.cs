@@ -7,7 +7,7 @@ using Xunit;
 
 namespace vallaTro.Tests
 {
-    /// <summary>Jobs 13-15: the WeChat callback api/weixin/index.aspx, called as WeChat's servers call it.</summary>
+    /// <summary>The WeChat callback api/weixin/index.aspx, called as WeChat's servers call it.</summary>
     public class WeixinCallbackTests
     {
         const string Api = "/api/weixin/index.aspx", Known = "oTestUser0000000000000000002";
@@ -94,18 +94,18 @@ namespace vallaTro.Tests
         public void SubscribeStoresFollowerAndEventsAnswer()
         {
             Assert.Contains("Alice，感谢您的关注！", Event(Known, "subscribe"));
-            string row = "Select * From [vallaTro_WeiXin_User] Where [ID] = (Select Max([ID]) From [vallaTro_WeiXin_User] Where [Openid]='" + Known + "')";
-            var r = Site.Query(row).Rows[0];
+            string rowQuery = "Select * From [vallaTro_WeiXin_User] Where [ID] = (Select Max([ID]) From [vallaTro_WeiXin_User] Where [Openid]='" + Known + "')";
+            var r = Site.Query(rowQuery).Rows[0];
             Assert.Equal(new object[] { "Alice", 2, "Guangzhou", 1 }, new[] { r["NickName"], r["Sex"], r["City"], r["Subscribe"] });
             Assert.Equal(DateTimeOffset.FromUnixTimeSeconds(1710000000).LocalDateTime, r["Subscribe_Time"]);
 
             Guid bound = Guid.NewGuid();
             Site.Scalar("Update [vallaTro_WeiXin_User] Set [UserGuid]='" + bound + "',[NickName]='x',[Subscribe]=0 Where [ID]=" + r["ID"]);
             Event(Known, "subscribe");
-            r = Site.Query(row).Rows[0];
+            r = Site.Query(rowQuery).Rows[0];
             Assert.Equal(new object[] { bound, "Alice", 1 }, new[] { r["UserGuid"], r["NickName"], r["Subscribe"] });
             Event(Known, "unsubscribe");
-            Assert.Equal(0, Site.Query(row).Rows[0]["Subscribe"]);
+            Assert.Equal(0, Site.Query(rowQuery).Rows[0]["Subscribe"]);
 
             string key = "K" + Guid.NewGuid().ToString("N").Substring(0, 8);
             Site.Insert("Insert Into [vallaTro_WeiXin_Menu] ([FatherID],[ChildID],[ChildIDs],[DeepPath],[MenuType],[Name],[MenuKey],[MenuUrl],[MenuContents],[Display],[OrderNum]) Values (0,'','',0,'click','关于','" + key + "','','关于我们" + key + "',1,1)");

@@ -12,7 +12,7 @@ using Xunit;
 
 namespace vallaTro.Tests
 {
-    /// <summary>Jobs 11, 12 and the fast login of 16: Word publishing over XML-RPC, the iFairy SOAP service.</summary>
+    /// <summary>Word publishing over XML-RPC, the iFairy SOAP service and its fast login.</summary>
     public class WordAndIFairyTests
     {
         const string Png = "iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNkYPhfDwAChwGA60e6kgAAAABJRU5ErkJggg==";
