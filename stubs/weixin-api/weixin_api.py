@@ -26,7 +26,7 @@ def new_media_id():
     return secrets.token_urlsafe(48)
 
 
-def read_files(handler, body):
+def read_media(handler, body):
     ctype = handler.headers.get("Content-Type", "")
     if not ctype.startswith("multipart/form-data"):
         raise ApiError(41005, "media data missing")
@@ -104,7 +104,7 @@ def media_upload(q, h, body):
     mtype = q.get("type")
     if mtype != "image":
         raise ApiError(40004, "invalid media type")
-    name, data = read_files(h, body)
+    name, data = read_media(h, body)
     mid, now = new_media_id(), int(time.time())
     STATE["media"][mid] = {"type": mtype, "filename": name, "size": len(data),
                            "md5": hashlib.md5(data).hexdigest(), "created_at": now}
@@ -130,7 +130,7 @@ def media_uploadnews(q, h, body):
 
 
 def media_uploadimg(q, h, body):
-    name, data = read_files(h, body)
+    name, data = read_media(h, body)
     url = "http://mmbiz.qpic.cn/mmbiz/" + secrets.token_hex(16) + "/0"
     STATE["images"][url] = {"filename": name, "size": len(data), "md5": hashlib.md5(data).hexdigest()}
     return {"url": url}
