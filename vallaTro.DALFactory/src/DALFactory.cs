@@ -43,8 +43,7 @@ namespace vallaTro.DALFactory
                 string _ClassSpace = "vallaTro.DAL";
                 // Assembly.CreateInstance returns null rather than throwing when the type name is
                 // not found, so a wrong mode or class name yields null, not an exception.
-                object _object = System.Reflection.Assembly.Load(_ClassSpace).CreateInstance(_ClassSpace + "." + ClassNamespace);
-                return _object;
+                return System.Reflection.Assembly.Load(_ClassSpace).CreateInstance(_ClassSpace + "." + ClassNamespace);
             }
             catch (Exception ex)
             {

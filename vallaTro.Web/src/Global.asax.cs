@@ -51,14 +51,14 @@ namespace vallaTro.Web
                 
                 if (isOk == true)
                 {
-                    long daBegin = DateTime.Now.Ticks;
+                    long daNow = DateTime.Now.Ticks;
                     // Today's date is joined with the configured "HH:mm" time plus ":00". For
                     // example, a start of "08:30" gives today at 08:30:00.
                     long tiBegin = Convert.ToDateTime(DateTime.Now.ToString("yyyy/MM/dd") + " " + config.TimingSwitchStart + ":00").Ticks;
                     long tiTerminus = Convert.ToDateTime(DateTime.Now.ToString("yyyy/MM/dd") + " " + config.TimingSwitchEnd + ":00").Ticks;
                     // The site is open only strictly between start and end on the same day. At
                     // exactly the start or end time it is already closed.
-                    if (daBegin <= tiBegin || daBegin >= tiTerminus)
+                    if (daNow <= tiBegin || daNow >= tiTerminus)
                     {
                         // The error page maps act=3 to the configured schedule message.
                         Response.Redirect("/error.aspx?act=3");

@@ -15,14 +15,14 @@ namespace vallaTro.Web
         protected void Page_Load(object sender, EventArgs e)
         {
             txtCopyright.Text = "Copyright © 2011-2017 <a href=\"http://cms.example/\" target=\"_blank\">vallaTro</a> All rights reserved.";
-            int ex = 0;
-            if (!int.TryParse(Request.QueryString["act"], out ex))
+            int vAct = 0;
+            if (!int.TryParse(Request.QueryString["act"], out vAct))
             {
-                ex = 0;
+                vAct = 0;
             }
             // Codes 1 to 3 match the redirects issued in Application_BeginRequest. Any other value
             // shows the client IP.
-            switch (ex)
+            switch (vAct)
             {
                 case 1:
                     txtTipInfo.Text = "您提交的信息含有非法代码！";

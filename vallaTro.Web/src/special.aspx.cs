@@ -95,7 +95,7 @@ namespace vallaTro.Web
                 Response.End();
             }
             //模板赋值
-            string path = path = model_special.SpecialTemplate;
+            string path = model_special.SpecialTemplate;
             //专用字段
             DataRow dr = bll_special.GetList("[ID] = " + byID).Tables[0].Rows[0];
             vallaTro.Web.UI.WebUI_Template Template = new vallaTro.Web.UI.WebUI_Template();

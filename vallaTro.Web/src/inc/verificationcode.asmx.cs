@@ -44,22 +44,21 @@ namespace vallaTro.Web.inc
             //绘制噪音线
             for (int i = 0; i < 2; i++)
             {
-                int y = rand.Next(10);//产生大于等于0小于10之间的随机数
+                int x1 = rand.Next(10);//产生大于等于0小于10之间的随机数
                 // The noise line always ends in the last 10 px of the width; for 72 px that is x =
                 // 62..71.
-                int y1 = rand.Next(img.Width - 10, img.Width);//产生大于等于图片宽度减10小于图片宽度之间的随机数
+                int x2 = rand.Next(img.Width - 10, img.Width);//产生大于等于图片宽度减10小于图片宽度之间的随机数
+                int y1 = rand.Next(img.Height);
                 int y2 = rand.Next(img.Height);
-                int y3 = rand.Next(img.Height);
-                using (Pen pen = new Pen(col[rand.Next(7)]))
+                using (Pen pen = new Pen(col[rand.Next(col.Length)]))
                 {
-                    g.DrawLine(pen, y, y2, y1, y3);//绘制噪音线
+                    g.DrawLine(pen, x1, y1, x2, y2);//绘制噪音线
                 }
             }
             //绘制文字
             for (int i = 0; i < validate.Length; i++)
             {
-                int coli = rand.Next(7);
-                int y2 = rand.Next(5);
+                int coli = rand.Next(col.Length);
                 Font font = new System.Drawing.Font("Arial", 18, FontStyle.Regular);
                 System.Drawing.Brush b = new System.Drawing.SolidBrush(col[coli]);//创建实心画笔对象
                 Point dot = new Point(12, 16);//确定文字开始位置

@@ -432,7 +432,7 @@ namespace vallaTro.Web.admin.weixin
                     _BLL_vallaTro_DBExecute bllDBExecute = new _BLL_vallaTro_DBExecute();
                     bllDBExecute.ExecuteSql("Update [vallaTro_WeiXin_Dial] Set [DeepPath] = [DeepPath] - " + vDeepLength + " Where [ID] In (" + dt.Rows[0]["ChildIDs"] + ")");
                 }
-                model.ID = (Int32)vID;
+                model.ID = vID;
                 model.FatherID = vFatherID;
                 model.ChildID = "";
                 model.ChildIDs = "";
@@ -443,9 +443,8 @@ namespace vallaTro.Web.admin.weixin
                 model.Display = vDisplay;
                 bll.Update(model);
                 // 更新数据
-                _BLL_vallaTro_DBExecute bllDBExecute1 = new _BLL_vallaTro_DBExecute();
                 // Keeps CID equal to ID for every row, matching what the tree and dropdown expect.
-                bllDBExecute1.ExecuteSql("Update [vallaTro_WeiXin_Dial] Set [Cid]=[ID]");
+                new _BLL_vallaTro_DBExecute().ExecuteSql("Update [vallaTro_WeiXin_Dial] Set [Cid]=[ID]");
                 Fun_ReloadChildID();
                 Response.Redirect(Request.Path);
             }

@@ -395,15 +395,15 @@ namespace vallaTro.Web.admin.weixin
                     this.vDeepPath = 0;
                 }
                 DataTable dt = bll.GetList("[ID] = " + vID + "").Tables[0];
-                if (dt.Rows[0]["ChildIDs"].ToString().Length - (vID + ",").ToString().Length > 0)
+                if (dt.Rows[0]["ChildIDs"].ToString().Length - (vID + ",").Length > 0)
                 {
-                    if (Command.Command_StringPlus.Right(dt.Rows[0]["ChildIDs"].ToString(), dt.Rows[0]["ChildIDs"].ToString().Length - (vID + ",").ToString().Length).Length > 0)
+                    if (Command.Command_StringPlus.Right(dt.Rows[0]["ChildIDs"].ToString(), dt.Rows[0]["ChildIDs"].ToString().Length - (vID + ",").Length).Length > 0)
                     {
                         // Descendants are shifted by the change in this row's depth. Example: old
                         // depth 1 and new depth 0 give 1, which is subtracted from every ID in
                         // ChildIDs.
-                        int deeepPath = Convert.ToInt32(dt.Rows[0]["DeepPath"]) - this.vDeepPath;
-                        new _BLL_vallaTro_DBExecute().ExecuteSql("Update [vallaTro_WeiXin_Menu] Set [DeepPath] = [DeepPath] - " + deeepPath + " Where [ID] In (" + dt.Rows[0]["ChildIDs"].ToString() + ")");
+                        int vDeepLength = Convert.ToInt32(dt.Rows[0]["DeepPath"]) - this.vDeepPath;
+                        new _BLL_vallaTro_DBExecute().ExecuteSql("Update [vallaTro_WeiXin_Menu] Set [DeepPath] = [DeepPath] - " + vDeepLength + " Where [ID] In (" + dt.Rows[0]["ChildIDs"].ToString() + ")");
                     }
                 }
 

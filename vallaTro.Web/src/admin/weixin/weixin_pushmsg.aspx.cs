@@ -217,7 +217,7 @@ namespace vallaTro.Web.admin.weixin
             string strPageList = "";
             if (totalNum > 0)
             {
-                strPageList = WebUI_PageList.GetPagingInfo_Manage((int)Math.Ceiling((double)totalNum / (double)PageListNum), totalNum, vPage, PageListNum);
+                strPageList = WebUI_PageList.GetPagingInfo_Manage((int)Math.Ceiling((double)totalNum / PageListNum), totalNum, vPage, PageListNum);
             }
             pagelist.InnerHtml = strPageList;
 
@@ -480,13 +480,13 @@ namespace vallaTro.Web.admin.weixin
                         string imgPath = match.Groups["imgUrl"].Value;
                         if (imgPath.IndexOf("http://") < 0 && imgPath.IndexOf("https://") < 0)
                         {
-                            var FilePath2 = Server.MapPath(imgPath);
-                            string imgName = System.IO.Path.GetExtension(FilePath2).ToLower();
-                            if (File.Exists(FilePath2) && MediaFileType.IndexOf("," + imgName + ",") != -1)
+                            var ImgFilePath = Server.MapPath(imgPath);
+                            string imgName = System.IO.Path.GetExtension(ImgFilePath).ToLower();
+                            if (File.Exists(ImgFilePath) && MediaFileType.IndexOf("," + imgName + ",") != -1)
                             {
                                 try
                                 {
-                                    var msgResultImg = MediaApi.UploadImg(AccessToken, FilePath2, 300000);
+                                    var msgResultImg = MediaApi.UploadImg(AccessToken, ImgFilePath, 300000);
                                     if (msgResultImg.errcode == ReturnCode.请求成功)
                                     {
                                         // 正文中的图片替换为腾讯连接
@@ -504,7 +504,7 @@ namespace vallaTro.Web.admin.weixin
 
                     if (!string.IsNullOrEmpty(msgResult.media_id))
                     {
-                        var NewsModel1 = new NewsModel
+                        var NewsItem = new NewsModel
                         {
                             author = model_vallatro_content.Author, // "作者",
                             content = model_vallatro_content.Contents,  //"正文",
@@ -514,7 +514,7 @@ namespace vallaTro.Web.admin.weixin
                             thumb_media_id = msgResult.media_id, //"图文封面图片素材id",
                             title = model_vallatro_content.Title, // "标题"
                         };
-                        NewsModelList.Add(NewsModel1);
+                        NewsModelList.Add(NewsItem);
                     }
                 }
             }

@@ -131,7 +131,7 @@ namespace vallaTro.Web.admin.weixin
             if (vCount > 0)
             {
                 //生成分页
-                infoPage = WebUI_PageList.GetPagingInfo_Manage((int)(Math.Ceiling((double)vCount / (double)vPageSize)), vCount, vPage, vPageSize);
+                infoPage = WebUI_PageList.GetPagingInfo_Manage((int)(Math.Ceiling((double)vCount / vPageSize)), vCount, vPage, vPageSize);
             }
             pagelist.InnerHtml = infoPage;
             iNoInfo.Visible = vCount == 0 ? true : false;

@@ -125,7 +125,7 @@ namespace vallaTro.Web.api.ifairy
             string _path = HostingEnvironment.ApplicationPhysicalPath;
             string _backupDestinationDir = Path.Combine(HostingEnvironment.ApplicationPhysicalPath, "backup_" + bySafetyKey);
             string _zipFile = bySafetyKey + "_" + System.DateTime.Now.ToString("yyyyMMddHHmmssfff") + ".zip";
-            string _extension = "-backup_";
+            string _fileFilter = "-backup_";
 
             if (!Directory.Exists(_backupDestinationDir))
             {
@@ -145,7 +145,7 @@ namespace vallaTro.Web.api.ifairy
                     _path,
                     true,
                     null,
-                    _extension
+                    _fileFilter
                     );
 
                 return "100|&&|" + byTaskID + "|&&|/backup_" + bySafetyKey + "/" + _zipFile;
@@ -313,7 +313,7 @@ namespace vallaTro.Web.api.ifairy
         /// <returns></returns>
         private string Cls_SHA1(string fileName)
         {
-            string file = string.Empty;
+            string fileHash = string.Empty;
 
             if (File.Exists(fileName))
             {
@@ -327,11 +327,11 @@ namespace vallaTro.Web.api.ifairy
                     {
                         sb.Append(hash[i].ToString("x2"));
                     }
-                    file = sb.ToString();
+                    fileHash = sb.ToString();
                 }
             }
 
-            return file;
+            return fileHash;
         }
 
     }

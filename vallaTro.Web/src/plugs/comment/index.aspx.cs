@@ -135,15 +135,15 @@ namespace vallaTro.Web.plugs.comment
                     _BLL_vallaTro_DBExecute DBExecute = new _BLL_vallaTro_DBExecute();
                     DBExecute.ExecuteSql("Update [vallaTro_Plugs_Comment] Set [" + vCustomTo + "] = [" + vCustomTo + "] + 1 Where [ID] = " + vID);
                     #region 输出信息
-                    int vMkInfoCount1 = 0;
+                    int vDiggCount = 0;
                     model = bll.GetModel(vID);
                     if (model != null)
                     {
-                        vMkInfoCount1 = vType == 1 ? model.CommentSupport.Value : model.CommentOppose.Value;
+                        vDiggCount = vType == 1 ? model.CommentSupport.Value : model.CommentOppose.Value;
                     }
 
                     Command_Session.Add("Comment_DiggTime_Last_" + vID, DateTime.Now.ToString());
-                    Response.Write(vMkInfoCount1);
+                    Response.Write(vDiggCount);
                     #endregion
                     #endregion
                     break;

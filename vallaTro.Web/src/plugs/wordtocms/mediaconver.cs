@@ -25,13 +25,13 @@ namespace vallaTro.Web.plugs.wordtocms
         {
             BLL.BLL_vallaTro_Upload iBLLUpload = new BLL.BLL_vallaTro_Upload();
             Model.Model_vallaTro_Upload iMode = new Model.Model_vallaTro_Upload();
-            Model.Model_Config iMode1 = new BLL.BLL_Config().GetModel_SysConfig();
+            Model.Model_Config siteConfig = new BLL.BLL_Config().GetModel_SysConfig();
 
             string uploadRootFolder = "/upload";
             int saveType = 1;
             // UpFileMaxSize is in megabytes, e.g. 2 gives 2,097,152 bytes.
-            int uploadLimit = Convert.ToInt32(iMode1.UpFileMaxSize)*1024 * 1024;
-            string validExtensions = iMode1.UpFileType;
+            int uploadLimit = Convert.ToInt32(siteConfig.UpFileMaxSize)*1024 * 1024;
+            string validExtensions = siteConfig.UpFileType;
             string sFileRoot, fileFloder, fileNewName;
 
             string fileExt = vallaTro.Web.UI.WebUI_Function.GetFileExt(this.isName);
@@ -86,7 +86,7 @@ namespace vallaTro.Web.plugs.wordtocms
             }
             catch (Exception ex)
             {
-                ErrorMsg = "0|" + ex.Message.ToString();
+                ErrorMsg = "0|" + ex.Message;
             }
         }
     }

@@ -36,7 +36,6 @@ namespace vallaTro.Web.api.weixin.CommonService
 
         void CustomMessageContext_MessageContextRemoved(object sender, WeixinContextRemovedEventArgs<IRequestMessageBase, IResponseMessageBase> e)
         {
-            var messageContext = e.MessageContext as CustomMessageContext;
         }
     }
 }

@@ -68,7 +68,7 @@ namespace vallaTro.Web.api.weixin.CommonService
             string reStr = "";
 
             var responseMessage = CreateResponseMessage<ResponseMessageText>();
-            var responseMessage2 = CreateResponseMessage<ResponseMessageNews>();
+            var newsResponseMessage = CreateResponseMessage<ResponseMessageNews>();
 
             string keyWord = requestMessage.Content;
 
@@ -108,15 +108,15 @@ namespace vallaTro.Web.api.weixin.CommonService
                     CurrentMessageContext.DialFatherID = wf.Fun_GetDialNowID(CurrentMessageContext.DialFatherID, int.Parse(keyWord));
                 }
 
-                int _fatherID2 = CurrentMessageContext.DialFatherID;
+                int _fatherID = CurrentMessageContext.DialFatherID;
 
-                if (_fatherID2 == 0)
+                if (_fatherID == 0)
                 {
                     reStr = wf.Fun_GetMainInfo();
                 }
                 else
                 {
-                    reStr = wf.Fun_GetChildInfo(_fatherID2);
+                    reStr = wf.Fun_GetChildInfo(_fatherID);
                 }
 
                 responseMessage.Content = reStr;
@@ -146,7 +146,7 @@ namespace vallaTro.Web.api.weixin.CommonService
 
                         string _Url = nowUrl + "/content.aspx?id=" + dt.Rows[i]["ID"];
 
-                        responseMessage2.Articles.Add(
+                        newsResponseMessage.Articles.Add(
                             new Article()
                             {
                                 Title = _Title,
@@ -156,7 +156,7 @@ namespace vallaTro.Web.api.weixin.CommonService
                             });
                     }
 
-                    return responseMessage2;
+                    return newsResponseMessage;
                 }
 
             }
@@ -254,7 +254,6 @@ namespace vallaTro.Web.api.weixin.CommonService
             }
             else
             {
-                string _buttonKey = requestMessage.EventKey;
                 responseMessage = resMsg;
                 resMsg.Content = Model_vallaTro_WeiXin_Menu.MenuContents;
             }
@@ -345,12 +344,12 @@ namespace vallaTro.Web.api.weixin.CommonService
 
                 if (userID == 0)
                 {
-                    Model_vallaTro_WeiXin_User.UserGuid = new Guid("00000000-0000-0000-0000-000000000000");
+                    Model_vallaTro_WeiXin_User.UserGuid = Guid.Empty;
                     BLL_vallaTro_WeiXin_User.Add(Model_vallaTro_WeiXin_User);
                 }
                 else
                 {
-                    Model_vallaTro_WeiXin_User.ID = int.Parse(userID.ToString());
+                    Model_vallaTro_WeiXin_User.ID = userID;
                     BLL_vallaTro_WeiXin_User.Update_NoUserGuid(Model_vallaTro_WeiXin_User);
                 }
             }
